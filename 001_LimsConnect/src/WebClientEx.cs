@@ -1,0 +1,42 @@
+using System;
+using System.Net;
+
+namespace LimsConnect
+{
+    /// <summary>
+    /// Extended webclient with timeout and cookie handling
+    /// </summary>
+    public class WebClientEx : WebClient
+    {
+        public WebClientEx()
+            : this(new CookieContainer())
+        {
+        }
+
+        public WebClientEx(CookieContainer cookies)
+        {
+            this.CookieContainer = cookies;
+        }
+
+        public int Timeout { get; set; }
+
+        public CookieContainer CookieContainer { get; set; }
+
+        protected override WebRequest GetWebRequest(Uri address)
+        {
+            // The timeout is applied to every request. It defaults to 0 unless set, and that would
+            // make requests fail at once.
+            WebRequest req = base.GetWebRequest(address);
+            req.Timeout = this.Timeout;
+            if (req is HttpWebRequest)
+                (req as HttpWebRequest).CookieContainer = this.CookieContainer;
+
+            // The cast after the type check throws for any request that is not HTTP, such as file:
+            // or ftp: addresses.
+            HttpWebRequest hwr = (HttpWebRequest)req;
+
+            hwr.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+            return hwr;
+        }
+    }
+}

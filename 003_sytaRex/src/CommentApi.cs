@@ -1,0 +1,10 @@
+namespace sytaRex
+{
+    /// <summary>
+    /// Has only a constructor; Api does not create or expose this class.
+    /// </summary>
+    internal class CommentApi
+    {
+        public CommentApi() { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ALDANIX.Business.Admin
+{
+    /// <summary>
+    /// Holds only the SAMLResponse value.
+    /// </summary>
+    public class SamlInfo
+    {
+        public string SAMLResponse { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ALDANIX.Business.Enums
+{
+    /// <summary>
+    /// Who may access an item.
+    /// </summary>
+    public enum AccessLevel
+    {
+        AdminOnly,
+        AdminAndUser
+    }
+}

@@ -1,0 +1,12 @@
+namespace ALDANIX.Business.Enums
+{
+    /// <summary>
+    /// Collection is 0 and so is the default.
+    /// </summary>
+    public enum FacilityType
+    {
+        Collection = 0,
+        Submitter = 1,
+        PublicHealthOfficial = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace ALDANIX.Business.Enums
+{
+    /// <summary>
+    /// DataGrid is the default.
+    /// </summary>
+    public enum GridViewType
+    {
+        DataGrid,
+        ReviewGrid,
+        QuestionsGrid
+    }
+}

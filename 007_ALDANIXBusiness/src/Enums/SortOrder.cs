@@ -1,0 +1,11 @@
+namespace ALDANIX.Business.Enums
+{
+    /// <summary>
+    /// Asc is zero, so an unset sort order is ascending.
+    /// </summary>
+    public enum SortOrder
+    {
+        Asc,
+        Desc
+    }
+}
