@@ -1,4 +1,4 @@
-namespace ALDANIX.Business
+namespace ALDANIX.Business.Entity
 {
     /// <summary>
     /// Insurance provider record with the fixed prefix "INS".

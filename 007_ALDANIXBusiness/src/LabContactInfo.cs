@@ -1,4 +1,4 @@
-namespace ALDANIX.Business
+namespace ALDANIX.Business.Entity
 {
     /// <summary>
     /// Lab contact record with the fixed prefix "LID".

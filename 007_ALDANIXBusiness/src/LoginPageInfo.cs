@@ -1,7 +1,6 @@
 using ALDANIX.Business.Entity;
 using ALDANIX.Business.Enums;
 using ALDANIX.Business.Helpers;
-using ALDANIX.Business.Media;
 using ALDANIX.Business.SupportClasses;
 using Newtonsoft.Json;
 using System;

@@ -1,4 +1,4 @@
-namespace ALDANIX.Business
+namespace ALDANIX.Business.Entity
 {
     /// <summary>
     /// Patient record with the fixed prefix "PID"; dates and flags such as DateOfBirth and
@@ -94,6 +94,22 @@ namespace ALDANIX.Business
         public string IsDeceased { get; set; }
 
         public string SuspectedDisease { get; set; }
+
+        public string LimsPID { get; set; }
+
+        public string RaceOther2 { get; set; }
+
+        public string RaceOther3 { get; set; }
+
+        public System.Collections.Generic.List<string> Races { get; set; }
+
+        public string Occupation { get; set; }
+
+        public System.DateTime? EstimatedDueDate { get; set; }
+
+        public string MedicaidNumber { get; set; }
+
+        public string MaritalStatusOther { get; set; }
 
         /// <summary>
         /// Built as "Last, First Middle"; a missing middle name leaves a trailing space.

@@ -7,6 +7,8 @@ namespace ALDANIX.Business.Enums
     {
         Collection = 0,
         Submitter = 1,
-        PublicHealthOfficial = 2
+        PublicHealthOfficial = 2,
+        Full = 3,
+        CreatingSampling = 4
     }
 }

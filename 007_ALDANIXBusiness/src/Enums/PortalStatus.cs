@@ -11,6 +11,8 @@ namespace ALDANIX.Business.Enums
 		Active,
 		Retired,
 		Locked,
-		Draft
+		Draft,
+		New,
+		Open
 	}
 }

@@ -17,6 +17,11 @@ namespace ALDANIX.Business.Enums
         Errored,
         Amended,
         Rejected,
-        NotApproved
+        NotApproved,
+        Completed,
+        Draft,
+        New,
+        Confirmed,
+        PartialResult
     }
 }

@@ -12,6 +12,7 @@ namespace ALDANIX.Business.Enums
 	Expired = 5,
 	WaitingApproval = 6,
 	Rejected = 7,
-	Spam = 8
+	Spam = 8,
+	Approved = 9
     }
 }

@@ -8,7 +8,6 @@ using ALDANIX.Business.Request;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Notifications;
 using Newtonsoft.Json.Linq;
-using ALDANIX.Business.Providers;
 using ALDANIX.Business.Admin;
 
 namespace ALDANIX.Business.Interfaces

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ALDANIX.Business.DataRequest;
 using ALDANIX.Business.Journals;
 using ALDANIX.Business.Notifications;
-using ALDANIX.Business.Providers;
 using ALDANIX.Business.Request;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Entity;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ALDANIX.Business.Entity;
 
 
 namespace ALDANIX.Business.Repositories

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ALDANIX.Business.DataRequest;
 
 namespace ALDANIX.Business.Request
 {

@@ -1,4 +1,3 @@
-using ALDANIX.Business.UI;
 using System.Collections.ObjectModel;
 
 namespace ALDANIX.Business.SupportClasses

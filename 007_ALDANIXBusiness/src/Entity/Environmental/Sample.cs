@@ -6,7 +6,6 @@ namespace ALDANIX.Business.Entity.Environmental
     using System.Collections.Generic;
     using System.ComponentModel;
     using Newtonsoft.Json;
-    using XCommsGeneric;
     using MessagePack;
     #endregion
 

@@ -3,7 +3,7 @@ using System.Threading;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace ALDANIX.Business.Helpers.TK5Cryptography
+namespace ALDANIX.Business.Encryption
 {
     /// <summary>Encodes a plain text string into a cryptic sequence and decodes it back</summary>
     public sealed class TK5Cryptography
