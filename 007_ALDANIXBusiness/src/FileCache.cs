@@ -22,6 +22,8 @@ namespace ALDANIX.Business
                 // CodeBase is a URI, and after GetDirectoryName it starts with "file:\". That
                 // prefix is six characters, so Substring(6) leaves a plain directory path.
                 if (appPath.StartsWith("file:\\")) appPath = appPath.Substring(6);
+                // Under Mono the prefix is "file:" followed by the absolute path.
+                else if (appPath.StartsWith("file:")) appPath = appPath.Substring(5);
                 return appPath;
             }
         }

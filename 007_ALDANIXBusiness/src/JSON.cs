@@ -22,6 +22,9 @@ namespace ALDANIX.Business
                 // other paths pass unchanged.
                 if (appPath.StartsWith(@"file:\", StringComparison.OrdinalIgnoreCase))
                     appPath = appPath.Substring(6);
+                // Under Mono the prefix is "file:" followed by the absolute path.
+                else if (appPath.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
+                    appPath = appPath.Substring(5);
                 return appPath;
             }
         }
