@@ -31,7 +31,7 @@ namespace ALDANIX.Business
         /// <summary> 
         /// 将对象obj序列化为json后转储到path的文件中  
         /// </summary> 
-        public static void DumpToFile(this string filePath, object obj)
+        public static void DumpToFile(string filePath, object obj)
         {
             // A colon is taken to mean an absolute path. For example, "cache\a.json" becomes
             // AppPath\cache\a.json.
@@ -49,7 +49,7 @@ namespace ALDANIX.Business
         /// <summary> 
         /// 读取path的文件的文本，并反序列化为指定类型的对象  
         /// </summary> 
-        public static T LoadFromFile<T>(this string filePath)
+        public static T LoadFromFile<T>(string filePath)
         {
             if (!filePath.Contains(":")) filePath = Path.Combine(AppPath, filePath); // 保证文件路径合法性，处理相对路径  
             var cacheFilePath = filePath;
@@ -70,7 +70,7 @@ namespace ALDANIX.Business
         /// <summary> 
         /// 反序列化为指定类型的对象，可以将不带类型信息的Object order转换为强类型的类对象  
         /// </summary> 
-        public static T Deserialize<T>(this string dataString)
+        public static T Deserialize<T>(string dataString)
         {
             if (typeof(T) == typeof(JObject))
             {
