@@ -51,7 +51,7 @@ namespace ALDANIX.Tests
             rec.UpsertKey("Precision", "ORIG42");
             rec.UpsertKey("SampleManager", "77");
 
-            var copy = FileCache.Serialize(rec).Deserialize<FacilityInfo>();
+            var copy = FileCache.Deserialize<FacilityInfo>(FileCache.Serialize(rec));
 
             Assert.Equal("FAC-001", copy.Key);
             Assert.Equal("orig42", copy.GetKey("precision"));
