@@ -1,7 +1,6 @@
 using ALDANIX.Business.Admin;
 using ALDANIX.Business.Encryption;
 using ALDANIX.Business.Settings;
-using ALDANIX.Common.Helpers;
 using ALDANIX.Repository.quaroMex;
 using Microsoft.Extensions.CommandLineUtils;
 using Newtonsoft.Json;
@@ -16,7 +15,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using Common;
+using static ALDANIX.Core.Config.Common;
 
 namespace ALDANIX.Core.Config
 {
@@ -75,7 +74,7 @@ namespace ALDANIX.Core.Config
                 }
                 else if (upgradeData.HasValue())
                 {
-
+                    new Processor().RefreshModels();
                 }
                 else if (settingName.HasValue() && dataValue.HasValue())
                 {
@@ -140,7 +139,7 @@ namespace ALDANIX.Core.Config
                 string specificSite = string.Empty;
                 if (myProc.ToLower().StartsWith("core:"))
                 {
-                    specificSite = myProc.ToLower().Split(":").ToList()[1];
+                    specificSite = myProc.ToLower().Split(':').ToList()[1];
                 }
                 if (myProc.ToLower().StartsWith("core"))
                 {

@@ -7,6 +7,8 @@ using ALDANIX.Business.Interfaces;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Settings;
 using LiteDB;
+// LiteDB 5 builds filters as BsonExpression; the driver's Query-typed filter methods keep their names.
+using Query = LiteDB.BsonExpression;
 using Polly;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,7 +30,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
     internal class LiteDbDriver<T> : IUpdate, IDataDriver<T> where T : EntityRecord
     {
         public string CoreVersion => Assembly.GetEntryAssembly().GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
-        private LiteCollection<T> _db;
+        private ILiteCollection<T> _db;
         private LiteDatabase _connection;
         private ConnectionString _connectionString;
         private ILogger _logger;
@@ -87,7 +89,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         /// assigned, so the Upsert calls inside it reuse this collection instead of reopening the
         /// file.
         /// </summary>
-        LiteCollection<T> DB
+        ILiteCollection<T> DB
         {
             get
             {
@@ -102,7 +104,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
             set => _db = value;
         }
 
-        LiteCollection<T> OpenDatabase()
+        ILiteCollection<T> OpenDatabase()
         {
             //The ConnectionString class provides the options for opening a LiteDB database from a connection string.
             ConnectionString conn = GetConnectionString();
@@ -121,6 +123,12 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         {
             if (_connection != null)
                 _connection.Dispose();
+        }
+
+        public Task<bool> DisconnectDatabase()
+        {
+            CloseDB();
+            return Task.FromResult(true);
         }
 
         public bool KeyExist(string key)
@@ -297,16 +305,16 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
 
             // Ordering is added as extra Query.All clauses. With no filters, the order clause
             // replaces the default all-records query.
+            var lq = LiteDB.Query.All();
             if (query.Ordering.Any())
-                if (query.Filters.Count > 0)
-                    q = LiteDB.Query.And(q, CreateOrderQuery(query));
-                else
-                    q = CreateOrderQuery(query);
+                lq = CreateOrderQuery(query);
+            if (query.Filters.Count > 0)
+                lq.Where.Add(q);
 
             if (query.PageNumber == 0)
-                ret.Data = DB.Find(q).Cast<object>().ToList();
+                ret.Data = DB.Find(lq).Cast<object>().ToList();
             else
-                ret.Data = DB.Find(q, skip, query.NumberPerPage).Cast<object>().ToList();
+                ret.Data = DB.Find(lq, skip, query.NumberPerPage).Cast<object>().ToList();
 
             return ret;
         }
@@ -524,7 +532,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
             try
             {
                 var q = LiteDB.Query.EQ("Key", key.ToUpper());
-                return DB.Delete(q);
+                return DB.DeleteMany(q);
             }
             catch (Exception ex)
             {
@@ -552,7 +560,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                 // Exclusive mode keeps the file locked to this process for as long as the
                 // connection stays open. The backup and refresh methods dispose the connection
                 // before they touch the file.
-                _connectionString.Mode = LiteDB.FileMode.Exclusive;
+                _connectionString.Connection = ConnectionType.Direct;
 
             }
             return _connectionString;
@@ -563,14 +571,14 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
             GetKeys();
             var pw = GetPW(KEYS["lite"]);
             var conStr = new ConnectionString($"Filename=\"{filePath}\";Password=\"{pw}\"");
-            conStr.Mode = LiteDB.FileMode.Exclusive;
+            conStr.Connection = ConnectionType.Direct;
 
             return conStr;
         }
         private ConnectionString MakeConnectionString(string filePath, string password)
         {
             var conStr = new ConnectionString($"Filename=\"{filePath}\";Password=\"{password}\"");
-            conStr.Mode = LiteDB.FileMode.Exclusive;
+            conStr.Connection = ConnectionType.Direct;
 
             return conStr;
         }
@@ -674,12 +682,12 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                 return DB.Count();
         }
 
-        private Query CreateOrderQuery(DataRequestFilter query)
+        private LiteDB.Query CreateOrderQuery(DataRequestFilter query)
         {
             if (!query.Ordering.Any())
                 return null;
 
-            var qs = new List<Query>();
+            var qs = new List<LiteDB.Query>();
             if (query.Ordering.Any())
                 foreach (var order in query.Ordering)
                 {
@@ -694,10 +702,8 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                             break;
                     }
                 }
-            if (qs.Count > 1)
-                return LiteDB.Query.And(qs.ToArray());
-            else
-                return qs[0];
+            // The first ordering leads, as the And of the orderings did.
+            return qs[0];
         }
 
         /// <summary>
@@ -736,9 +742,9 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                 }
             }
 
-            //if we didn't get any queries we will bring back ALL
+            //if we didn't get any queries we will bring back ALL (every _id, ascending)
             if (qs.Count == 0)
-                return LiteDB.Query.All(1);
+                return LiteDB.Query.GTE("_id", BsonValue.MinValue);
 
             if (qs.Count == 1)
                 return qs[0];
@@ -765,27 +771,27 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                     return LiteDB.Query.Contains(filterName, filterValues[0].ToString());
                 case FilterOperator.Equals:
                     return CreateEqualsClause(filterName, filterValues);
-                case FilterOperator.NotEquals:
+                case FilterOperator.NotEqual:
                     return CreateNotEqualsClause(filterName, filterValues);
                 case FilterOperator.IsNull:
                     return LiteDB.Query.EQ(filterName, null);
-                case FilterOperator.NotNull:
+                case FilterOperator.IsNotNull:
                     return LiteDB.Query.Not(filterName, null);
-                case FilterOperator.NotContains:
+                case FilterOperator.DoesNotContain:
                     return CreateNotContainsClause(filterName, filterValues);
                 case FilterOperator.Between:
                     return CreateBetweenClause(filterName, filterValues[0].ToString(), filterValues[1].ToString());
-                case FilterOperator.StartsWith:
+                case FilterOperator.StartWith:
                     return CreateStartsWithClause(filterName, filterValues[0].ToString());
-                case FilterOperator.EndsWith:
+                case FilterOperator.EndWith:
                     return CreateEndsWithClause(filterName, filterValues[0].ToString());
-                case FilterOperator.GreaterThanValue:
+                case FilterOperator.Greater:
                     return CreateGreaterClause(filterName, filterValues[0].ToString());
-                case FilterOperator.GreaterThanEqualsValue:
+                case FilterOperator.GreaterEquals:
                     return CreateGreaterEqualClause(filterName, filterValues[0].ToString());
-                case FilterOperator.LessThanValue:
+                case FilterOperator.Less:
                     return CreateLessClause(filterName, filterValues[0].ToString());
-                case FilterOperator.LessThanEqualsValue:
+                case FilterOperator.LessEquals:
                     return CreateLessEqualClause(filterName, filterValues[0].ToString());
                 case FilterOperator.Includes:
                     return CreateIncludesClause(filterName, filterValues);
@@ -899,7 +905,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                         break;
 
                     default:
-                        qs.Add(LiteDB.Query.Not(LiteDB.Query.Contains(field, value.ToString()), LiteDB.Query.Ascending));
+                        qs.Add(BsonExpression.Create($"({LiteDB.Query.Contains(field, value.ToString()).Source}) = false"));
                         break;
                 }
             }
@@ -1054,7 +1060,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         /// </summary>
         private PropertyInfo GetFieldPropertyInfo(string fieldName)
         {
-            var fieldParts = fieldName.Split('.', StringSplitOptions.None);
+            var fieldParts = fieldName.Split(new[] { '.' }, StringSplitOptions.None);
 
             PropertyInfo ret = null;
 
@@ -1111,15 +1117,22 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         #endregion
 
         #region "PENDING UPDATE INDEX"
+        // LiteDB 5 lists a collection's indexes in the $indexes system collection.
+        private IEnumerable<BsonDocument> GetDbIndexes()
+        {
+            var name = DB.Name;
+            return _connection.GetCollection("$indexes").Find(LiteDB.Query.EQ("collection", name)).ToList();
+        }
+
         public Dictionary<string, bool> GetIndexes()
         {
             var ret = new Dictionary<string, bool>();
 
-            var indexes = DB.GetIndexes();
+            var indexes = GetDbIndexes();
             foreach (var item in indexes)
             {
-                var field = item.Field;
-                var unique = item.Unique;
+                var field = item["expression"].AsString.Substring(2);
+                var unique = item["unique"].AsBoolean;
 
                 ret.Add(field, unique);
             }
@@ -1182,11 +1195,11 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
             var tempDb = new LiteDbDriver<T>(RepositoryName, Settings, backupFile);
 
             //make sure we are moving all the indexes over to the new file.
-            var indexes = DB.GetIndexes();
+            var indexes = GetDbIndexes();
             foreach (var item in indexes)
             {
-                var field = item.Field;
-                var unique = item.Unique;
+                var field = item["expression"].AsString.Substring(2);
+                var unique = item["unique"].AsBoolean;
 
                 tempDb.AddIndex(field, unique);
             }
@@ -1311,15 +1324,15 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                     // For example "Repo.20200707.UpsertNow" splits into three parts and the date
                     // sits at index 1. A name with only two parts keeps DateTime.MinValue, so
                     // every record qualifies.
-                    var fileParts = Path.GetFileName(uFile).Split('.', StringSplitOptions.None);
+                    var fileParts = Path.GetFileName(uFile).Split(new[] { '.' }, StringSplitOptions.None);
                     var dateIndex = fileParts.Length - 2;
                     if (dateIndex != 0)
                         nextdate = DateTime.ParseExact(fileParts[dateIndex], "yyyyMMdd", new CultureInfo("en-US"));
 
                     var pw = GetPW(KEYS["lite"]);
-                    fileDB = new LiteDatabase(new ConnectionString($"Filename=\"{uFile}\";Password=\"{pw}\"") { Mode = LiteDB.FileMode.Exclusive });
+                    fileDB = new LiteDatabase(new ConnectionString($"Filename=\"{uFile}\";Password=\"{pw}\"") { Connection = ConnectionType.Direct });
                     collName = fileDB.GetCollection<T>().Name;
-                    var data = fileDB.Engine.FindAll(collName);
+                    var data = fileDB.GetCollection(collName).FindAll();
 
                     _logger.LogEvent($"Started Data Migration for {collName}");
                     res = AddToALDANIX(collName, nextdate, data);
