@@ -809,7 +809,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
             {
                 // Two or more values become an IN query with the values passed through as they
                 // are. A single value goes through the typed comparison below.
-                return LiteDB.Query.In(field, new BsonArray(values.Cast<BsonValue>()));
+                return LiteDB.Query.In(field, new BsonArray(values.Select(x => new BsonValue(x))));
             }
 
             // Date fields compare as DateTime values. Text that does not parse as a date yields a
