@@ -68,9 +68,9 @@ namespace sytaRex
             return this.Api.Delete(RepoName, key);
         }
 
-        public Task<FacilityInfo> Upsert(FacilityInfo info, bool journalize = true)
+        public Task<ContactInfo> Upsert(ContactInfo info, bool journalize = true)
         {
-            return this.Api.Upsert<FacilityInfo>(RepoName, info, journalize);
+            return this.Api.Upsert<ContactInfo>(RepoName, info, journalize);
         }
 
     }

@@ -69,7 +69,7 @@ namespace sytaRex
         /// <summary>
         /// Sends the info to the "Patient" repository; journalize defaults to true.
         /// </summary>
-        public Task<FacilityInfo> Upsert(FacilityInfo info, bool journalize = true)
+        public Task<PatientInfo> Upsert(PatientInfo info, bool journalize = true)
         {
 	        return Api.Upsert(RepoName, info, journalize);
         }

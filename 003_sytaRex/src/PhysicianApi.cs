@@ -69,7 +69,7 @@ namespace sytaRex
         /// <summary>
         /// Sends the info to the "Physician" repository; journalize defaults to true.
         /// </summary>
-        public Task<FacilityInfo> Upsert(FacilityInfo info, bool journalize = true)
+        public Task<PhysicianInfo> Upsert(PhysicianInfo info, bool journalize = true)
         {
 	        return Api.Upsert(RepoName, info, journalize);
         }
