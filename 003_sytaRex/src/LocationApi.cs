@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ALDANIX.Business.DataRequest;
-using ALDANIX.Business.Entity;
+using ALDANIX.Business.Entity.Environmental;
 using ALDANIX.Business.Responses;
 
 namespace sytaRex
