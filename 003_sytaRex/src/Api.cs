@@ -269,8 +269,8 @@ namespace sytaRex
         }
 
         /// <summary>
-        /// Paged read. Null or empty Data gives an empty list, never null. Cast only casts and runs
-        /// lazily, so items must already be T, or the error appears during enumeration.
+        /// Paged read. Null or empty Data gives an empty list, never null. The rows come back as
+        /// JSON objects and are converted to T.
         /// </summary>
         public async Task<IEnumerable<T>> Get<T>(string repoName, List<FieldFilterInfo> filters, int pageNumber = 1,
             int numberPerPage = 100)
@@ -280,7 +280,7 @@ namespace sytaRex
             var result = await Http.PostAsync<DataResults>(url, request);
             if (result.Data?.Count > 0)
             {
-                return result.Data.Cast<T>();
+                return JSON.Deserialize<List<T>>(JSON.Serialize(result.Data));
             }
             else
             {
