@@ -215,6 +215,7 @@ namespace sytaRex
                 CurrentUser = null;
                 // Stamped only after success, so after a failed attempt the next call tries again.
                 LastLoginStamp = DateTime.Now;
+                _isLoggedIn = true;
             }
             catch (Exception e)
             {
