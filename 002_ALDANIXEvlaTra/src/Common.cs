@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ALDANIX.Business.Entity;
-using ALDANIX.Business.FileCache;
 using ALDANIX.EvlaTra.Entities;
 using Newtonsoft.Json.Linq;
 

@@ -346,7 +346,7 @@ namespace ALDANIX.EvlaTra
         {
             // Strips the first "SELECT " so the column list fits the ROW_NUMBER wrapper; startRec
             // and endRec are 1-based and inclusive.
-            var pagedSql = string.Format("SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ORIGREC DESC) as rownum, {0}) as tmp WHERE rownum >= {1} AND rownum <= {2}", sql.Replace("SELECT ", ""), startRec, endRec);
+            var pagedSql = string.Format("SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ORIGREC DESC) as rownum, {0}) as tmp WHERE rownum >= {1} AND rownum <= {2}", new Regex("SELECT ", RegexOptions.IgnoreCase).Replace(sql, "", 1), startRec, endRec);
 
             var response = GetDataTable(pagedSql, @params);
             response.Columns.Remove("rownum");

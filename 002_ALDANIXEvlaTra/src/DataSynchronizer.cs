@@ -1,7 +1,7 @@
 using ALDANIX.Business.DataRequest;
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Entity;
-using ALDANIX.Business.FileCache;
+using FileCacheUtility = ALDANIX.Business.FileCache;
 using ALDANIX.Business.Journals;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Settings;

@@ -1,6 +1,6 @@
 using System.IO;
 using ALDANIX.Business.DataSynchronization;
-using ALDANIX.Business.FileCache;
+using ALDANIX.Business;
 using ALDANIX.Business.Settings;
 
 namespace ALDANIX.EvlaTra

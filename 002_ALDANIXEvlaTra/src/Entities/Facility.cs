@@ -6,9 +6,7 @@ using System.Data;
 using System.Linq;
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Settings;
-using ALDANIX.Core.Common.helpers;
 using Newtonsoft.Json.Linq;
-using ALDANIX.Business.Synchronization;
 using ALDANIX.Business;
 
 namespace ALDANIX.EvlaTra.Entities

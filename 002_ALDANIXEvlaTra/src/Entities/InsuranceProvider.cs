@@ -2,8 +2,6 @@ using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Entity;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Settings;
-using ALDANIX.Business.Synchronization;
-using ALDANIX.Core.Common.helpers;
 using System;
 using System.Collections.Generic;
 using System.Data;

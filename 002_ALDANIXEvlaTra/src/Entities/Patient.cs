@@ -1,9 +1,7 @@
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Entity;
-using ALDANIX.Business.Requests;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Settings;
-using ALDANIX.Core.Common.helpers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

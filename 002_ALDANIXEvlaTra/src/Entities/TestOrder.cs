@@ -70,7 +70,7 @@ namespace ALDANIX.EvlaTra.Entities
             int end = 200;
             while (!done)
             {
-                var dt = DataAccess.GetPageDataTable(sqlGetOrders, start: start, end: end);
+                var dt = DataAccess.GetPageDataTable(sqlGetOrders, null, start, end);
                 if (dt.Rows.Count < 200)
                     done = true;
 
