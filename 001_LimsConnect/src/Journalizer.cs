@@ -186,9 +186,9 @@ namespace LimsConnect
             }
 
 
-            // Windows matches the pattern without regard to case, so ".Journal" files written by
-            // SaveJournal are found here.
-            var files = Directory.GetFiles(folderPath, "*.journal");
+            // The pattern has the same case as the ".Journal" files SaveJournal writes, so they
+            // are found on case-sensitive file systems too.
+            var files = Directory.GetFiles(folderPath, "*.Journal");
 
             var returnList = new List<SyncIndex>();
 
