@@ -427,7 +427,7 @@ namespace LimsConnect
             Login();
             try
             {
-                var req = new DataRequest()
+                var req = new ALDANIX.Business.DataRequest.DataRequest()
                 {
                     RepoName = entityName
                 };
