@@ -138,7 +138,8 @@ namespace PrecisionLims
                         status = 401;
                         return "Not logged in";
                     }
-                    return JToken.FromObject(Run((string)body["actionId"], body["parameters"] as JArray ?? new JArray()));
+                    var result = Run((string)body["actionId"], body["parameters"] as JArray ?? new JArray());
+                    return result == null ? JValue.CreateNull() : JToken.FromObject(result);
                 default:
                     status = 404;
                     return $"Unknown method {method}";
