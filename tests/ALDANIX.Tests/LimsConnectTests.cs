@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ALDANIX.Business;
+using ALDANIX.Business.DataSynchronization;
+using ALDANIX.Business.Journals;
+using ALDANIX.Business.Responses;
+using ALDANIX.Business.Settings;
+using LimsConnect;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ALDANIX.Tests
+{
+    /// <summary>
+    /// Test-only client plug-in, loaded by LimsConnect's Processor from this assembly the way it loads
+    /// a plug-in DLL (Synchronizers: DLLFileName, Namespace). It hands over the journals queued for its
+    /// name and records what the core sends it.
+    /// </summary>
+    public class LimsConnectTestClient : ISynchronizer
+    {
+        public static readonly ConcurrentDictionary<string, List<SyncIndex>> Pending = new ConcurrentDictionary<string, List<SyncIndex>>();
+        public static readonly ConcurrentQueue<string> Received = new ConcurrentQueue<string>();
+        public static readonly ConcurrentDictionary<string, bool> Offline = new ConcurrentDictionary<string, bool>();
+        public static readonly ConcurrentDictionary<string, bool> Refusing = new ConcurrentDictionary<string, bool>();
+        static int keys;
+        string name;
+
+        public void Setup(string yourKeyName, SyncSettings settings, ICoreConnection aldanix) => name = yourKeyName;
+        public List<SyncIndex> GetNextSyncRecords() => Pending.TryRemove(name, out var list) ? list : new List<SyncIndex>();
+        public MessageResponse IsOnline => new MessageResponse { Result = !Offline.ContainsKey(name), Message = "switched off" };
+        public object GetALDANIXEntityItemForJournal(SyncIndex journal) => new JObject { ["Name"] = $"{name}:{journal.GetKey(name)}" };
+        public MessageResponse AddNewItem(string aldanixEntityName, string itemJson) => Take("Add", aldanixEntityName, itemJson);
+        public MessageResponse UpdateItem(string aldanixEntityName, string uniqueId, string itemJson) => Take("Update", aldanixEntityName, itemJson);
+
+        MessageResponse Take(string action, string entity, string itemJson)
+        {
+            Received.Enqueue($"{name} {action} {entity} {JObject.Parse(itemJson)["Name"]}");
+            return Refusing.ContainsKey(name) ? new MessageResponse { Result = false, Message = "refused" }
+                : new MessageResponse { Result = true, Message = $"{name}-{Interlocked.Increment(ref keys)}" };
+        }
+
+        public MessageResponse DeleteItem(string aldanixEntityName, string uniqueId) => new MessageResponse { Result = true };
+        public void ProcessingSyncRecord(string clientSyncKey) { }
+        public void ArchieveSyncRecord(string clientSyncKey) { }
+        public void CleanUpArchives() { }
+        public void SynchronizeAllData(string entityName) { }
+        public void SynchronizeQueriedData(string entityName, string fieldName, string value) { }
+        public void RunMethod(RunnerInfo runner) { }
+        public string SupportEmailAddress => "support@127.0.0.1";
+        public void Dispose() { }
+    }
+
+    public class LimsConnectTests
+    {
+        static readonly Assembly Lims = typeof(CoreConnector).Assembly;
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+
+        static object Call(object target, string type, string method, params object[] args) =>
+            Lims.GetType("LimsConnect." + type).GetMethod(method, Any).Invoke(target, args);
+
+        static object NewProcessor() => Activator.CreateInstance(Lims.GetType("LimsConnect.Processor"), true);
+
+        static string NewFolder()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "limsconnect-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>LimsConnect.Settings.Json beside the program, as a user writes it: core stand-in, its error-mail path, journals under the run folder.</summary>
+        static SyncSettings WriteSettings(CoreStandIn core, string journals, params string[] clients)
+        {
+            var settings = new SyncSettings
+            {
+                CoreLocation = core.Url, CoreUser = core.User, CorePass = core.Password, JournalLocation = journals,
+                SlackHook = core.Url + "/slack", ExtensionServiceEndpoint = core.Url + "/ext", ErrorEmail = "errors@127.0.0.1",
+                Synchronizers = clients.Select(c => new SyncClientInfo
+                {
+                    Name = c, DLLFileName = typeof(LimsConnectTestClient).Assembly.Location, Namespace = typeof(LimsConnectTestClient).FullName
+                }).ToList()
+            };
+            FileCache.DumpToFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LimsConnect.Settings.Json"), settings);
+            return settings;
+        }
+
+        static string Outside(CoreStandIn core)
+        {
+            var log = Path.Combine(core.DataFolder, "outside.log");
+            return File.Exists(log) ? File.ReadAllText(log) : "";
+        }
+
+        [Fact]
+        public void SyncCycle_CarriesJournalsFromCoreToClientsAndBack()
+        {
+            using (var core = new CoreStandIn())
+            {
+                var journals = NewFolder();
+                var settings = WriteSettings(core, journals, "LabA", "LabB", "LabC");
+                var connector = new CoreConnector(settings);
+                var doe = connector.AddOrUpdateEntityItem("Patient", new { Name = "Doe" });
+                LimsConnectTestClient.Offline["LabC"] = true;
+                LimsConnectTestClient.Pending["LabA"] = new List<SyncIndex>
+                {
+                    new SyncIndex { ALDANIXEntityName = "Patient", CrudAction = "Add", ClientSyncId = "A7", Keys = { ["LabA"] = "A7" } }
+                };
+
+                Call(NewProcessor(), "Processor", "DoSyncProcess");
+
+                // core -> clients: the core's journal reached the online clients and was archived on the core
+                var received = LimsConnectTestClient.Received.ToArray();
+                Assert.Contains("LabA Add Patient Doe", received);
+                Assert.Contains("LabB Add Patient Doe", received);
+                Assert.Single(Directory.GetFiles(Path.Combine(journals, "LabA"), $"200-ALDANIX-Patient.{doe["Key"]}.Synced"));
+                Assert.Empty(connector.RetrieveJournalsFromCore(50));
+                Assert.Contains("<laba|laba-", (string)connector.GetEntityItem("Patient", (string)doe["Key"])["limsKey"]);
+
+                // client -> core: LabA's journal became a core entity under its key and went on to LabB
+                var fromA = connector.GetEntityItemByLimsKey("Patient", "LabA", "A7");
+                Assert.Equal("LabA:A7", (string)fromA["name"]);
+                Assert.True(File.Exists(Path.Combine(journals, "ALDANIX", "500-LabA-Patient.A7.Synced")));
+                Assert.Contains("LabB Add Patient LabA:A7", received);
+                Assert.DoesNotContain(received, r => r.StartsWith("LabC") || r.StartsWith("LabA Add Patient LabA"));
+
+                // the offline client keeps its journals and its support gets the offline mail through the core
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(journals, "LabC"), "*.Journal").Length);
+                Assert.Contains("OUTBOX SendEmail: OFFLINE Client: [LabC] to support@127.0.0.1 (template SyncOfflineEmail.txt)", Outside(core));
+            }
+        }
+
+        [Fact]
+        public void RefusedJournal_IsKeptForThreeAttemptsThenFiledAsErrorAndReported()
+        {
+            using (var core = new CoreStandIn())
+            {
+                var journals = NewFolder();
+                var settings = WriteSettings(core, journals, "LabR");
+                LimsConnectTestClient.Refusing["LabR"] = true;
+                new CoreConnector(settings).AddOrUpdateEntityItem("Physician", new { Name = "Dr" });
+                var processor = NewProcessor();
+                var folder = Path.Combine(journals, "LabR");
+
+                // two passes (the journal found, then the empty check) are two attempts
+                Call(processor, "Processor", "DoSyncProcess");
+                Assert.Equal(2, FileCache.LoadFromFile<SyncIndex>(Assert.Single(Directory.GetFiles(folder, "*.Journal"))).SyncAttempts);
+
+                Call(processor, "Processor", "DoSyncProcess");
+                Assert.Empty(Directory.GetFiles(folder, "*.Journal"));
+                Assert.Contains("refused", FileCache.LoadFromFile<SyncIndex>(Assert.Single(Directory.GetFiles(folder, "*.ERROR"))).LastError);
+                Assert.Contains("OUTBOX JournalError: Physician", Outside(core));
+            }
+        }
+
+        [Fact]
+        public void Journalizer_NamesJournalsByPriorityAndKey_KeepsOnePerTitle_NumbersArchives()
+        {
+            var journals = NewFolder();
+            Activator.CreateInstance(Lims.GetType("LimsConnect.Journalizer"), new SyncSettings { JournalLocation = journals });
+            var journal = new SyncIndex { Priority = 990, SyncFrom = "LabA", ALDANIXEntityName = "TestOrder", Keys = { ["ALDANIX"] = "K1" } };
+
+            Assert.True((bool)Call(null, "Journalizer", "SaveJournal", "LabA", journal));
+            Assert.False((bool)Call(null, "Journalizer", "SaveJournal", "LabA", journal));
+            for (int i = 0; i < 2; i++)
+            {
+                var stored = Assert.Single((List<SyncIndex>)Call(null, "Journalizer", "GetStoredSyncs", "LabA"));
+                Assert.Equal(Path.Combine(journals, "LabA", "990-LabA-TestOrder.K1.Journal"), stored.SyncFilePath);
+                Call(null, "Journalizer", "ArchiveJournal", stored);
+                Call(null, "Journalizer", "SaveJournal", "LabA", journal);
+            }
+            Assert.True(File.Exists(Path.Combine(journals, "LabA", "990-LabA-TestOrder.K1.Synced")));
+            Assert.True(File.Exists(Path.Combine(journals, "LabA", "990-LabA-TestOrder.K1.1.Synced")));
+        }
+
+        [Theory]
+        [InlineData("Sample", "Add", 700)]
+        [InlineData("SAMPLE", "Update", 701)]
+        [InlineData("Result", "update", 997)]
+        [InlineData("TestOrder", "Add", 990)]
+        [InlineData("Facility", "Delete", 300)]
+        [InlineData("Unknown", "Add", 200)]
+        public void SetPriority_FollowsEntityAndRaisesUpdatesByOne(string entity, string action, int priority)
+        {
+            var journal = new SyncIndex { ALDANIXEntityName = entity, CrudAction = action };
+            Call(NewProcessor(), "Processor", "SetPriority", journal);
+            Assert.Equal(priority, journal.Priority);
+        }
+    }
+}
