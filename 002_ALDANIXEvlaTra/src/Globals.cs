@@ -38,13 +38,13 @@ namespace ALDANIX.EvlaTra
             var settings = new AppSettings();
             if (File.Exists(settingsLocation))
             {
-                settings = settingsLocation.LoadFromFile<AppSettings>();
+                settings = FileCache.LoadFromFile<AppSettings>(settingsLocation);
             }
             else
             {
                 // Writes a default settings file when none exists, so the first run leaves an
                 // editable template.
-                settingsLocation.DumpToFile(settings);
+                FileCache.DumpToFile(settingsLocation, settings);
             }
 
             return settings;
