@@ -1,5 +1,4 @@
 using ALDANIX.Business.Entity;
-using ALDANIX.Business.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

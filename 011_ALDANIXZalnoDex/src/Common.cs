@@ -1,7 +1,6 @@
 using ALDANIX.Business.Entity;
 using ALDANIX.Business.Entity.Environmental;
 using ALDANIX.Business.Journals;
-using ALDANIX.Business.Utilities;
 using ALDANIX.ZalnoDex.Entities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

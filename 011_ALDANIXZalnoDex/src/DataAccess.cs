@@ -339,7 +339,7 @@ namespace ALDANIX.ZalnoDex
         /// <param name="params"> The values to replace the defined parameters </param>
         /// <param name="checkParamsIfExistsinSQL"> if true then will check if the params passed to this method exist as a parameter in the given sql </param>
         /// <returns></returns>
-        static internal System.Data.DataTable GetDataTable(string sqlStatement, Dictionary<string, object> @params, bool checkParamsIfExistsinSQL = false)
+        static internal System.Data.DataTable GetDataTable(string sqlStatement, Dictionary<string, object> @params = null, bool checkParamsIfExistsinSQL = false)
         {
             try
             {
@@ -376,7 +376,7 @@ namespace ALDANIX.ZalnoDex
 
 
                                 // Null values are mapped to DBNull here.
-                                cmd.Parameters.AddWithValue(key, ALDANIX.Business.Utilities.Extensions.NullToDbNull(param.Value));
+                                cmd.Parameters.AddWithValue(key, ALDANIX.ZalnoDex.Extensions.NullToDbNull(param.Value));
 
                             }
                         }
@@ -417,7 +417,7 @@ namespace ALDANIX.ZalnoDex
         /// Returns the first column of the first row, or null on no rows or any error, so a failure
         /// looks the same as an empty result.
         /// </summary>
-        static internal object GetSingleValue(string sqlStatement, Dictionary<string, object> parameters)
+        static internal object GetSingleValue(string sqlStatement, Dictionary<string, object> parameters = null)
         {
             try
             {

@@ -10,7 +10,7 @@ using ALDANIX.ZalnoDex.Entities;
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Settings;
 using ALDANIX.Business.Responses;
-using static ALDANIX.Business.Enums;
+using ALDANIX.Business.Enums;
 
 namespace ALDANIX.ZalnoDex
 {

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using ALDANIX.Business;
 using ALDANIX.Business.Entity;
 using ALDANIX.Business.Settings;
-using ALDANIX.Business.Contracts;
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Journals;
@@ -61,7 +60,7 @@ namespace ALDANIX.ZalnoDex.Entities
         {
             // Only a record that deserializes, is marked New and is not yet synchronized starts a
             // background sync. Every path returns Result = true, including null input.
-            var model = itemJson.Deserialize<FacilityInfo>();
+            var model = JSON.Deserialize<FacilityInfo>(itemJson);
 
             if (model == null) return new MessageResponse { Result = true };
             if (model.InternalStatus != PortalStatus.New) return new MessageResponse { Result = true }; //Do Not Contine With Adding/Updating!

@@ -8,8 +8,6 @@ using ALDANIX.Business.DataRequest;
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Entity;
 using ALDANIX.Business.Entity.Environmental;
-using ALDANIX.Business.QueryEngine;
-using ALDANIX.Business.Requests;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Settings;
 using ALDANIX.Business;

@@ -4,21 +4,16 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ALDANIX.Business.Accounting.Company;
-using ALDANIX.Business.Data;
 using ALDANIX.Business.DataRequest;
 using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Entity;
-using ALDANIX.Business.Entity.Accounting;
 using ALDANIX.Business.Entity.Environmental;
-using ALDANIX.Business.Environmental.SystemAdmin;
 using ALDANIX.Business.Enums;
 using ALDANIX.Business.Journals;
 using ALDANIX.Business.Responses;
 using ALDANIX.Business.Settings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SampleManager.BusinessObjects;
 
 namespace ALDANIX.ZalnoDex.Entities
 {
@@ -710,7 +705,7 @@ namespace ALDANIX.ZalnoDex.Entities
                 filter.Filters.Add(new FieldFilterInfo()
                 {
                     FieldName = "InternalStatus",
-                    Operator = ALDANIX.Business.DataRequest.ComparisonOperator.EqualTo,
+                    Operator = (int)ALDANIX.Business.Enums.FilterOperator.Equals,
                     Values = new List<Object>() { ALDANIX.Business.Enums.PortalStatus.Active }
                 });
 
@@ -718,7 +713,7 @@ namespace ALDANIX.ZalnoDex.Entities
                 filter.Filters.Add(new FieldFilterInfo()
                 {
                     FieldName = "DataSynchronized",
-                    Operator = ALDANIX.Business.DataRequest.ComparisonOperator.EqualTo,
+                    Operator = (int)ALDANIX.Business.Enums.FilterOperator.Equals,
                     Values = new List<object>() { false }
                 });
 
@@ -872,7 +867,7 @@ namespace ALDANIX.ZalnoDex.Entities
                 filter.Filters.Add(new FieldFilterInfo()
                 {
                     FieldName = "InternalStatus",
-                    Operator = ALDANIX.Business.DataRequest.ComparisonOperator.EqualTo,
+                    Operator = (int)ALDANIX.Business.Enums.FilterOperator.Equals,
                     Values = new List<Object>() { ALDANIX.Business.Enums.PortalStatus.Active }
                 });
 
