@@ -984,7 +984,7 @@ namespace LimsConnect
             string errorFile = Path.ChangeExtension(journal.SyncFilePath, ".ERROR");
             try
             {
-                if (File.Exists(errorFile))
+                if (File.Exists(errorFile) && Environment.OSVersion.Platform == PlatformID.Win32NT) // no file encryption off Windows
                 {
                     File.Decrypt(errorFile);
                 }
@@ -997,7 +997,7 @@ namespace LimsConnect
             }
             catch
             {
-                if (File.Exists(errorFile))
+                if (File.Exists(errorFile) && Environment.OSVersion.Platform == PlatformID.Win32NT) // no file encryption off Windows
                     File.Decrypt(errorFile);
                 FileCache.DumpToFile(errorFile, journal);
             }

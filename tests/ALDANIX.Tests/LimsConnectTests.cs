@@ -140,7 +140,8 @@ namespace ALDANIX.Tests
                 var journals = NewFolder();
                 var settings = WriteSettings(core, journals, "LabR");
                 LimsConnectTestClient.Refusing["LabR"] = true;
-                new CoreConnector(settings).AddOrUpdateEntityItem("Physician", new { Name = "Dr" });
+                var connector = new CoreConnector(settings);
+                var dr = connector.AddOrUpdateEntityItem("Physician", new { Name = "Dr" });
                 var processor = NewProcessor();
                 var folder = Path.Combine(journals, "LabR");
 
@@ -152,6 +153,15 @@ namespace ALDANIX.Tests
                 Assert.Empty(Directory.GetFiles(folder, "*.Journal"));
                 Assert.Contains("refused", FileCache.LoadFromFile<SyncIndex>(Assert.Single(Directory.GetFiles(folder, "*.ERROR"))).LastError);
                 Assert.Contains("OUTBOX JournalError: Physician", Outside(core));
+
+                // the same item given up again (after a restart: a notified client counts as offline
+                // for two minutes) replaces the .ERROR file
+                connector.AddOrUpdateEntityItem("Physician", new { Key = (string)dr["Key"], Name = "Dr No" });
+                processor = NewProcessor();
+                Call(processor, "Processor", "DoSyncProcess");
+                Call(processor, "Processor", "DoSyncProcess");
+                Assert.Empty(Directory.GetFiles(folder, "*.Journal"));
+                Assert.Equal("Update", FileCache.LoadFromFile<SyncIndex>(Assert.Single(Directory.GetFiles(folder, "*.ERROR"))).CrudAction);
             }
         }
 
