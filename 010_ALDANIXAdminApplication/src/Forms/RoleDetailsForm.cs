@@ -2,21 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using ALDANIX.AdminApplication.Utils;
 using ALDANIX.Business;
-using ALDANIX.Business.Communication.TestCatalog;
 using ALDANIX.Business.DataRequest;
-using ALDANIX.Business.EmailTemplates;
 using ALDANIX.Business.Entity;
-using ALDANIX.Business.Forms;
 using ALDANIX.Business.Dashboard;
-using ALDANIX.Business.Services;
 using ALDANIX.Business.SupportClasses;
-using ALDANIX.Business.EmailHelper;
-using ALDANIX.Business.TestCatalog;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Linq;
+using MenuItem = ALDANIX.Business.MenuItem;
 
 namespace ALDANIX.AdminApplication.Forms;
 public partial class RoleDetailsForm : Form
