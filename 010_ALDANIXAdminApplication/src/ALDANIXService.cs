@@ -104,9 +104,9 @@ namespace ALDANIX.AdminApplication
 
         public static bool UpdateGridView(GridViewInfo grid) => UpdateEntity("GridView", grid);
 
-        public static DashboardPageInfo GetDashboardPageInfo() => Get<DashboardPageInfo>("Admin/DashboardPage");
+        public static DashboardPageInfo GetDashboardPageInfo() => Get<DashboardPageInfo>("DashboardPage");
 
-        public static DashboardPageInfo UpdateDashboardPageInfo(DashboardPageInfo page) => Send<DashboardPageInfo>("PUT", "Admin/DashboardPage", page);
+        public static DashboardPageInfo UpdateDashboardPageInfo(DashboardPageInfo page) => Send<DashboardPageInfo>("PUT", "DashboardPage", page);
 
         public static string GetRoleDetails(string key) => Get<string>($"Admin/RoleDetails/{key}");
 

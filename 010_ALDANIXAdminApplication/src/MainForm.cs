@@ -55,6 +55,8 @@ namespace ALDANIX.AdminApplication
 
             roles.Items.AddRange(ALDANIXService.GetAll<RoleInfo>("Role").ToArray());
             repos.Items.AddRange(new List<string>(Restores.Keys).ToArray());
+            roles.SelectedIndex = roles.Items.Count > 0 ? 0 : -1;
+            repos.SelectedIndex = 0;
             from.Value = DateTime.Today.AddMonths(-1);
 
             Row(Action("Assign facilities", (s, e) => new AssignFacilitiesForm().ShowDialog(this)), null);

@@ -16,6 +16,8 @@ namespace ALDANIX.AdminApplication
         private static void Main()
         {
             Application.EnableVisualStyles();
+            // A failing action (an unreachable core, a missing program) is reported and the window stays.
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.Message, "ALDANIX Admin");
             try
             {
                 var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ALDANIX.AdminApplication.Settings.Json");

@@ -272,6 +272,30 @@ namespace CoreServer
                 case "reporting/addreportinfofromclient": return store.Upsert("Report", Obj(), true);
                 case "reporting/facilityreportsasnevernew": return store.FacilityReportsAsNeverNew(Obj()).ToString();
 
+                case "reporting/getreportsformigration":
+                {
+                    var o = Obj();
+                    return new JArray(store.Repo("Report", false).Where(r => Str(r, "MovedToS3") != "True"
+                        && Cmp(Str(r, "Stamp"), Str(o, "StartDate")) >= 0 && Cmp(Str(r, "Stamp"), Str(o, "EndDate")) <= 0));
+                }
+                case "reporting/movereporttos3":
+                {
+                    // Moving the file to S3 is the core's work: the stand-in marks the report moved and logs each attempt.
+                    var found = store.Get("Report", S(2)) != null;
+                    Outside($"S3: move report {S(2)} " + (found ? "done" : "failed, no such report"));
+                    if (found) store.Upsert("Report", new JObject { ["Key"] = S(2), ["MovedToS3"] = true, ["MovedToS3Stamp"] = DateTime.UtcNow.ToString("o") }, false);
+                    return new JObject { ["IsGood"] = found, ["Message"] = found ? "" : "No report " + S(2) };
+                }
+
+                case "admin/roledetails":
+                {
+                    var role = store.Get("Role", S(2)) ?? throw new HttpStatus(404, "No role " + S(2));
+                    var users = store.Repo("Users", false).Where(u => string.Equals(Str(u, "DefaultRoleKey"), S(2), CI)).Select(u => Str(u, "UserName"));
+                    var lines = new List<string> { $"Role: {Str(role, "Name")}", $"Description: {Str(role, "Description")}", "Users: " + string.Join(", ", users) };
+                    lines.AddRange(role.Properties().Where(p => p.Name.EndsWith("Permissions", CI) && p.Value is JArray).Select(p => p.Name + ": "
+                        + string.Join(", ", p.Value.OfType<JObject>().Where(x => Str(x, "HasAccess") != "False").Select(x => Str(x, "UniqueId")))));
+                    return new JValue(string.Join(Environment.NewLine, lines));
+                }
                 case "admin/users": return new JArray(store.Repo("Users", false).Select(Public));
                 case "admin/user":
                 {
@@ -288,6 +312,13 @@ namespace CoreServer
                 if (verb == "DELETE" && s.Length == 3) return store.Delete(S(1), S(2)) ? "OK" : "";
             }
             if (c == "exportdata") return store.Page(store.RepoForKey(S(1)), new JObject { ["NumberPerPage"] = 0 })["Data"];
+            if (c == "dashboardpage" && verb == "PUT")
+            {
+                // One dashboard page: a save replaces the stored one.
+                var page = Obj();
+                Set(page, "Key", Str(store.Repo("DashboardPage", false).FirstOrDefault(), "Key"));
+                return store.Upsert("DashboardPage", page, false);
+            }
             if (c == "dashboardpage") return store.Repo("DashboardPage", false).FirstOrDefault() ?? new JObject();
             throw new HttpStatus(404, $"No route {verb} /{string.Join("/", s)}");
         }
