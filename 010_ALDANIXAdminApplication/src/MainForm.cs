@@ -85,7 +85,8 @@ namespace ALDANIX.AdminApplication
             {
                 var progress = new Progress<BackupRestoreService.BackupProcessing>(p => status.Text = $"Restored {p.Current} of {p.Total} bytes");
                 await Restores[repo](new BackupRestoreService(), dialog.FileName, progress);
-                status.Text = $"{repo} restored from {dialog.FileName}";
+                // Posted, so it follows the progress reports still queued.
+                BeginInvoke(new Action(() => status.Text = $"{repo} restored from {dialog.FileName}"));
             }
         }
 
@@ -109,7 +110,7 @@ namespace ALDANIX.AdminApplication
             helper.SaveJobsToFile(JobsFile);
             await helper.Migrate(new Progress<MigrationJob>(j => status.Text = $"{j.ReportId}: {j.Status} {j.ErrorMessage}"));
             helper.SaveJobsToFile(JobsFile);
-            status.Text = $"{helper.Jobs.FindAll(j => j.Status == MigrationJobStatus.Done).Count} of {helper.Jobs.Count} reports moved";
+            BeginInvoke(new Action(() => status.Text = $"{helper.Jobs.FindAll(j => j.Status == MigrationJobStatus.Done).Count} of {helper.Jobs.Count} reports moved"));
         }
     }
 }
