@@ -55,6 +55,12 @@ namespace ALDANIX.AdminApplication.Forms
         /// </summary>
         public void HighlightRoleOverrideArea()
         {
+            // The colour holds only once the text box is on screen.
+            Shown += (s, e) => Highlight();
+        }
+
+        private void Highlight()
+        {
             foreach (var name in new[] { "\"Filters\"", "\"Orderings\"" })
             {
                 var start = textBox.Text.IndexOf(name);
