@@ -17,7 +17,7 @@ namespace ALDANIX.ZALRIRIX.Business
         private static List<FIPSCodeInfo> _fipsCodes;
         private static List<HL7CodeInfo> _hl7Codes;
         private const string SettingsFileName = "ALDANIX.ZALRIRIX.Settings.Json";
-        // The code lists ship beside the plug-in's own assembly.
+        // The code lists ship beside the plug-in's own assembly (its CodeBase, not a shadow copy).
         private const string FIPSCodesFileName = "ALDANIX.ZALRIRIX.FIPSCodes.csv";
         private const string HL7CodesFileName = "ALDANIX.ZALRIRIX.HL7Codes.Json";
 
@@ -60,7 +60,7 @@ namespace ALDANIX.ZALRIRIX.Business
             }
         }
 
-        private static string PluginFilePath(string fileName) => Path.Combine(Path.GetDirectoryName(typeof(Globals).Assembly.Location), fileName);
+        private static string PluginFilePath(string fileName) => Path.Combine(Path.GetDirectoryName(new Uri(typeof(Globals).Assembly.CodeBase).LocalPath), fileName);
 
         /// <summary>
         /// When the file is missing, writes a default settings file so it can be edited, and then
