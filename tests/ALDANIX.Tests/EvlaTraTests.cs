@@ -17,7 +17,6 @@ namespace ALDANIX.Tests
     /// The EvlaTra plug-in against the Precision LIMS stand-in (stubs/PrecisionLims). The plug-in reads its
     /// settings once per process, so the LIMS stand-in keeps one address; each test gets a fresh database.
     /// </summary>
-    [Collection("LimsConnect settings")]
     public class EvlaTraTests : IDisposable
     {
         static readonly string LimsUrl = WriteLimsSettings();

@@ -55,7 +55,6 @@ namespace ALDANIX.Tests
         public void Dispose() { }
     }
 
-    [Collection("LimsConnect settings")]
     public class LimsConnectTests
     {
         static readonly Assembly Lims = typeof(CoreConnector).Assembly;
