@@ -68,7 +68,7 @@ namespace ALDANIX.Tests
             {
                 CoreLocation = core.Url, CoreUser = core.User, CorePass = core.Password,
                 JournalLocation = Path.Combine(folder, "Journal"), CacheLocation = folder,
-                ExtensionServiceEndpoint = core.Url + "/ext", SlackPostable = false,
+                ExtensionServiceEndpoint = core.Url + "/ext", SlackHook = core.Url + "/slack", SlackPostable = false,
                 Synchronizers = new[] { new { Name = "EvlaTra", DLLFileName = Path.Combine(dir, "ALDANIX.EvlaTra.dll"), Namespace = "ALDANIX.EvlaTra.DataSynchronizer" } }
             }));
             var type = Type.GetType("LimsConnect.Processor, LimsConnect", true);

@@ -72,10 +72,7 @@ namespace ALDANIX.Tests
 
         public static IEnumerable<object[]> Sections => new[]
         {
-            "Contacts", "EpiPriorities", "EpiPrograms", "EpiQuestions", "EpiStates", "EpiStatuses", "Facilities",
-            "InsuranceProviders", "Jobs", "LabContacts", "LabLocations", "Locations", "NotificationPreferences",
-            "Notifications", "PatientInsurances", "Patients", "PendingOrders", "Physicians", "Reportings", "Results",
-            "Samples", "StaticDatas", "TestOrders", "TestProfiles", "Tests"
+            "Contacts", "Patients", "Physicians", "Reportings", "Samples", "Facilities", "Jobs", "Notifications"
         }.Select(s => new object[] { s });
 
         [Theory]

@@ -21,6 +21,7 @@ namespace ALDANIX.Tests
             CorePass = core.Password,
             JournalLocation = Path.Combine(core.DataFolder, "journals"),
             ExtensionServiceEndpoint = core.Url + "/ext",
+            SlackHook = core.Url + "/slack",
             Synchronizers = new List<SyncClientInfo>
             {
                 new SyncClientInfo { Name = "ZalnoDex", DLLFileName = Path.Combine(AppDir, "ALDANIX.ZalnoDex.dll"), Namespace = "ALDANIX.ZalnoDex.DataSynchronizer" }

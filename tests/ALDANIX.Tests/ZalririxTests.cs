@@ -44,7 +44,7 @@ namespace ALDANIX.Tests
             Settings = new SyncSettings
             {
                 CacheLocation = Path.Combine(Work, "cache"), JournalLocation = Path.Combine(Work, "journal"),
-                CoreLocation = Core.Url, CoreUser = Core.User, CorePass = Core.Password, ExtensionServiceEndpoint = Core.Url + "/ext",
+                CoreLocation = Core.Url, CoreUser = Core.User, CorePass = Core.Password, ExtensionServiceEndpoint = Core.Url + "/ext", SlackHook = Core.Url + "/slack",
                 Synchronizers = { new SyncClientInfo { Name = "ZALRIRIX", DLLFileName = new Uri(typeof(DataSynchronizer).Assembly.CodeBase).LocalPath, Namespace = "ALDANIX.ZALRIRIX.DataSynchronizer" } }
             };
             var bin = AppDomain.CurrentDomain.BaseDirectory;
