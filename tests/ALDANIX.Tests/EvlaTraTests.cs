@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using ALDANIX.Business.Enums;
 using ALDANIX.EvlaTra;
 using Newtonsoft.Json;
@@ -71,8 +70,7 @@ namespace ALDANIX.Tests
                 ExtensionServiceEndpoint = core.Url + "/ext", SlackHook = core.Url + "/slack", SlackPostable = false,
                 Synchronizers = new[] { new { Name = "EvlaTra", DLLFileName = Path.Combine(dir, "ALDANIX.EvlaTra.dll"), Namespace = "ALDANIX.EvlaTra.DataSynchronizer" } }
             }));
-            var type = Type.GetType("LimsConnect.Processor, LimsConnect", true);
-            type.GetMethod("DoSyncProcess", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Activator.CreateInstance(type, true), null);
+            LimsConnectTests.SyncOnce();
         }
 
         static JObject[] Repo(CoreStandIn core, string name)

@@ -65,6 +65,9 @@ namespace ALDANIX.Tests
 
         static object NewProcessor() => Activator.CreateInstance(Lims.GetType("LimsConnect.Processor"), true);
 
+        /// <summary>One sync run of a new Processor over LimsConnect.Settings.Json beside the program, as Start Monitoring does it.</summary>
+        internal static void SyncOnce() => Call(NewProcessor(), "Processor", "DoSyncProcess");
+
         static string NewFolder()
         {
             var dir = Path.Combine(Path.GetTempPath(), "limsconnect-" + Guid.NewGuid().ToString("N"));
@@ -109,7 +112,7 @@ namespace ALDANIX.Tests
                     new SyncIndex { ALDANIXEntityName = "Patient", CrudAction = "Add", ClientSyncId = "A7", Keys = { ["LabA"] = "A7" } }
                 };
 
-                Call(NewProcessor(), "Processor", "DoSyncProcess");
+                SyncOnce();
 
                 // core -> clients: the core's journal reached the online clients and was archived on the core
                 var received = LimsConnectTestClient.Received.ToArray();

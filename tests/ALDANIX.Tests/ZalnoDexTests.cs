@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using ALDANIX.Business.Journals;
 using ALDANIX.Business.Settings;
 using ALDANIX.ZalnoDex;
@@ -39,8 +38,7 @@ namespace ALDANIX.Tests
                 ALDANIX.Business.FileCache.DumpToFile(Path.Combine(AppDir, "LimsConnect.Settings.Json"), settings);
                 new CoreConnector(settings).AddOrUpdateEntityItem("Facility", new { Name = "North Lab" });
 
-                var processor = Activator.CreateInstance(typeof(CoreConnector).Assembly.GetType("LimsConnect.Processor"), true);
-                processor.GetType().GetMethod("DoSyncProcess", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(processor, null);
+                LimsConnectTests.SyncOnce();
 
                 Assert.True(File.Exists(pluginSettings));
                 string outbox = File.ReadAllText(Path.Combine(core.DataFolder, "outbox.json"));

@@ -75,11 +75,7 @@ namespace ALDANIX.Tests
         }
 
         /// <summary>One sync run of LimsConnect, as Start Monitoring does it.</summary>
-        public void RunLimsConnect()
-        {
-            var processor = typeof(CoreConnector).Assembly.GetType("LimsConnect.Processor");
-            processor.GetMethod("DoSyncProcess", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Activator.CreateInstance(processor), null);
-        }
+        public void RunLimsConnect() => LimsConnectTests.SyncOnce();
 
         public DataSynchronizer Plugin()
         {
