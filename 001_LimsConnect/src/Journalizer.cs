@@ -5,6 +5,7 @@ using ALDANIX.Business.Settings;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace LimsConnect
 {
@@ -187,8 +188,9 @@ namespace LimsConnect
 
 
             // The pattern has the same case as the ".Journal" files SaveJournal writes, so they
-            // are found on case-sensitive file systems too.
-            var files = Directory.GetFiles(folderPath, "*.Journal");
+            // are found on case-sensitive file systems too. The names start with the priority, so
+            // sorting them by name hands the journals on in priority order on every system.
+            var files = Directory.GetFiles(folderPath, "*.Journal").OrderBy(Path.GetFileName, StringComparer.Ordinal);
 
             var returnList = new List<SyncIndex>();
 

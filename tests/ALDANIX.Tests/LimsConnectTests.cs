@@ -107,10 +107,12 @@ namespace ALDANIX.Tests
                 var connector = new CoreConnector(settings);
                 var doe = connector.AddOrUpdateEntityItem("Patient", new { Name = "Doe" });
                 LimsConnectTestClient.Offline["LabC"] = true;
-                LimsConnectTestClient.Pending["LabA"] = new List<SyncIndex>
+                // one journal of each priority, handed over highest priority number first
+                var batch = new[] { "Reporting", "TestOrder", "Patient", "Physician", "Facility" };
+                LimsConnectTestClient.Pending["LabA"] = batch.Select((entity, i) => new SyncIndex
                 {
-                    new SyncIndex { ALDANIXEntityName = "Patient", CrudAction = "Add", ClientSyncId = "A7", Keys = { ["LabA"] = "A7" } }
-                };
+                    ALDANIXEntityName = entity, CrudAction = "Add", ClientSyncId = "A" + (i + 5), Keys = { ["LabA"] = "A" + (i + 5) }
+                }).ToList();
 
                 SyncOnce();
 
@@ -129,8 +131,12 @@ namespace ALDANIX.Tests
                 Assert.Contains("LabB Add Patient LabA:A7", received);
                 Assert.DoesNotContain(received, r => r.StartsWith("LabC") || r.StartsWith("LabA Add Patient LabA"));
 
+                // the core got LabA's batch in priority order: Facility 300, Physician 400, Patient 500, TestOrder 990, Reporting 995
+                var arrived = batch.OrderBy(entity => (DateTime)connector.GetEntityItemByLimsKey(entity, "LabA", "A" + (Array.IndexOf(batch, entity) + 5))["creationDate"]);
+                Assert.Equal(Enumerable.Reverse(batch), arrived);
+
                 // the offline client keeps its journals and its support gets the offline mail through the core
-                Assert.Equal(2, Directory.GetFiles(Path.Combine(journals, "LabC"), "*.Journal").Length);
+                Assert.Equal(6, Directory.GetFiles(Path.Combine(journals, "LabC"), "*.Journal").Length);
                 Assert.Contains("OUTBOX SendEmail: OFFLINE Client: [LabC] to support@127.0.0.1 (template SyncOfflineEmail.txt)", Outside(core));
             }
         }
