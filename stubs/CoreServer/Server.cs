@@ -10,6 +10,7 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Microsoft.VisualBasic.FileIO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -149,6 +150,40 @@ namespace CoreServer
             body.Split('&').Select(kv => kv.Split(new[] { '=' }, 2)).Where(kv => kv.Length == 2 && kv[0] == field)
                 .Select(kv => Uri.UnescapeDataString(kv[1].Replace('+', ' '))).FirstOrDefault();
 
+        /// <summary>The content of the multipart part named "file".</summary>
+        static string FilePart(string contentType, string body)
+        {
+            var boundary = "--" + Regex.Match(contentType ?? "", "boundary=\"?([^\";]+)").Groups[1].Value;
+            foreach (var part in body.Split(new[] { boundary }, StringSplitOptions.None))
+            {
+                var end = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (end > 0 && Regex.IsMatch(part.Substring(0, end), "\\bname=\"?file\"?(;|\\s|$)", RegexOptions.IgnoreCase))
+                    return part.Substring(end + 4, part.Length - end - 4 - (part.EndsWith("\r\n") ? 2 : 0));
+            }
+            throw new HttpStatus(400, "The upload has no part named file");
+        }
+
+        /// <summary>One object per data row of the CSV, keyed by the Key of the template field whose Label or Key heads the column.</summary>
+        static List<JObject> SheetRows(JObject template, string csv)
+        {
+            var fields = (Val(template, "Fields") as JArray ?? new JArray()).OfType<JObject>().ToList();
+            var rows = new List<JObject>();
+            using (var parser = new TextFieldParser(new StringReader(csv)) { Delimiters = new[] { "," }, HasFieldsEnclosedInQuotes = true })
+            {
+                var keys = parser.EndOfData ? new string[0] : parser.ReadFields().Select(h => Str(fields.FirstOrDefault(f =>
+                    string.Equals(Str(f, "Label"), h.Trim(), CI) || string.Equals(Str(f, "Key"), h.Trim(), CI)), "Key")).ToArray();
+                while (!parser.EndOfData)
+                {
+                    var cells = parser.ReadFields();
+                    var row = new JObject();
+                    for (int i = 0; i < keys.Length && i < cells.Length; i++)
+                        if (keys[i] != null) row[keys[i]] = cells[i];
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
         JObject FileObject(string name)
         {
             var path = Path.Combine(store.Folder, name + ".json");
@@ -260,6 +295,12 @@ namespace CoreServer
                 case "entity/deletebyfilter": return new JValue(store.DeleteByFilter(S(2), Body()));
                 case "entity/getbyclientkey": return store.GetByClientKey(S(2), S(3), S(4));
                 case "entity/getupdated": return store.Get(S(2), S(3));
+                case "entity/batchinput":
+                {
+                    // Reading the sheet is the core's work: the stand-in reads a CSV whose header row names the template's fields.
+                    var template = store.Get("BatchUpload", S(2)) ?? throw new HttpStatus(404, "No batch upload template " + S(2));
+                    return new JArray(SheetRows(template, FilePart(req.ContentType, body)));
+                }
                 case "entity/batchupload":
                     if (verb == "GET") return s.Length > 2 ? store.Get("BatchUpload", S(2)) : (JToken)new JArray(store.Repo("BatchUpload", false));
                     var model = Str(store.Get("BatchUpload", S(2)), "ModelName") ?? S(2);

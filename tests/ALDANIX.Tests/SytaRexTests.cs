@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Authentication;
 using System.Threading.Tasks;
@@ -171,7 +172,10 @@ namespace ALDANIX.Tests
             const string template = "e5f1e901-0ed9-45c0-9e06-4a288d8654d5";
             using (var core = new CoreStandIn(new Dictionary<string, object>
             {
-                ["BatchUpload"] = new[] { new { Key = template, ModelName = "TestOrder" } },
+                ["BatchUpload"] = new[] { new { Key = template, ModelName = "TestOrder", Fields = new[]
+                {
+                    new { Key = "facilityKey", Label = "Facility" }, new { Key = "patientKey", Label = "Patient" }, new { Key = "comment", Label = "Comment" }
+                } } },
                 ["Facility"] = new[] { new { Key = "F1", Name = "Clinic" } },
                 ["Patient"] = new[] { new { Key = "P1", LastName = "Doe" }, new { Key = "P2", LastName = "Roe" } }
             }))
@@ -187,6 +191,13 @@ namespace ALDANIX.Tests
                 Assert.All(saved, o => Assert.Equal("F1", (string)o["facilityKey"]));
                 Assert.All(saved, o => Assert.Contains((string)o["patientKey"], new[] { "P1", "P2" }));
                 Assert.Equal(3L, (await api.TestOrders.Query(new List<FieldFilterInfo>())).TotalItems);
+
+                // a sheet whose columns are headed by the fields' Labels or Keys comes back as rows keyed by the Keys
+                var sheet = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+                File.WriteAllText(sheet, "Facility,patientKey,Comment,Unknown\r\nF1,P1,\"first, quoted\",x\r\nF1,P2,second,y\r\n");
+                var rows = await api.BatchUploads.ImportBatchSpreadsheet(template, sheet);
+                Assert.Equal(new[] { "{\"facilityKey\":\"F1\",\"patientKey\":\"P1\",\"comment\":\"first, quoted\"}", "{\"facilityKey\":\"F1\",\"patientKey\":\"P2\",\"comment\":\"second\"}" },
+                    rows.Select(r => r.ToString(Newtonsoft.Json.Formatting.None)));
             }
         }
 
