@@ -55,10 +55,10 @@ namespace ALDANIX.Tests
         }
 
         // The driver class is internal; it is reached through its public contract.
-        private IDataDriver<T> Driver<T>(string repo) where T : EntityRecord
+        private IDataDriver<T> Driver<T>(string repo, string filePath = null) where T : EntityRecord
         {
             var type = typeof(xDataStorage).Assembly.GetType("ALDANIX.Repository.quaroMex.DatabaseDrivers.LiteDbDriver`1").MakeGenericType(typeof(T));
-            return (IDataDriver<T>)Activator.CreateInstance(type, repo, _settings);
+            return (IDataDriver<T>)Activator.CreateInstance(type, filePath == null ? new object[] { repo, _settings } : new object[] { repo, filePath, _settings });
         }
 
         [Fact]
@@ -100,7 +100,8 @@ namespace ALDANIX.Tests
             xDataStorage.Upsert("Users", new UserItem { Key = "bob", User = new UserInfo { UserName = "bob" }, PasswordHistory = new List<PasswordItem>() });
             var file = WriteFile("appsettings.json", "{\"CoreSettings\":{\"CacheLocation\":" + Newtonsoft.Json.JsonConvert.ToString(_dir) + "}}");
 
-            Run("-cp", "NewPass1", "-u", "internal", "-f", file);
+            // the program takes the password in the project's encoded form and decodes it before hashing
+            Run("-cp", TK5Cryptography.EncodeString("NewPass1"), "-u", "internal", "-f", file);
 
             var users = xDataStorage.GetAll<UserItem>("Users").ToDictionary(u => u.UserName);
             var admin = users["aldanix_admin"];
@@ -108,7 +109,7 @@ namespace ALDANIX.Tests
             Assert.NotEqual("AAAA", admin.Password.PasswordSalt);
             using (var md5 = MD5.Create())
             {
-                var bytes = Convert.FromBase64String(admin.Password.PasswordSalt).Concat(Encoding.UTF32.GetBytes(TK5Cryptography.DecodeString("NewPass1"))).ToArray();
+                var bytes = Convert.FromBase64String(admin.Password.PasswordSalt).Concat(Encoding.UTF32.GetBytes("NewPass1")).ToArray();
                 Assert.Equal(Convert.ToBase64String(md5.ComputeHash(bytes)), admin.Password.Password);
             }
             Assert.Null(users["bob"].Password);
@@ -137,6 +138,9 @@ namespace ALDANIX.Tests
                 var names = Directory.GetFiles(Path.Combine(_dir, "AuditTrail")).Select(Path.GetFileName).OrderBy(x => x).ToList();
                 var day = DateTime.Now.ToString("yyyyMMdd");
                 Assert.Equal(new[] { $"AuditTrail.{day}", $"AuditTrail.{day}_1" }, names);
+                // each archive is a whole store: the records written before it are read back from it
+                var archived = names.Select(n => Driver<AuditTrailInfo>("AuditTrail", Path.Combine(_dir, "AuditTrail", n)).GetAll().Select(a => a.Key).ToArray());
+                Assert.Equal(new[] { new[] { "A1" }, new[] { "A2" } }, archived);
             }
             finally { File.Delete(appSettings); }
         }

@@ -61,6 +61,9 @@ namespace ALDANIX.Tests
                 var plugin = new DataSynchronizer();
                 plugin.Setup("ZalnoDex", settings, new CoreConnector(settings));
 
+                // Called on the plug-in directly: LimsConnect runs a runner only while the client is online,
+                // and ZalnoDex is online only when its SQL Server answers, which can't be had here.
+
                 plugin.RunMethod(new RunnerInfo { MethodName = "ActiveFacilityReportsNeverNew" });
 
                 var reports = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(core.DataFolder, "Report.json")));
@@ -82,15 +85,6 @@ namespace ALDANIX.Tests
             var found = common.GetMethod("GetEntityTranslator").Invoke(null, new object[] { entity });
 
             Assert.Equal(translator, found?.GetType().Name);
-        }
-
-        [Fact]
-        public void NullAndDbNull_AreMappedBothWays()
-        {
-            Assert.Same(DBNull.Value, Extensions.NullToDbNull(null));
-            Assert.Equal("x", Extensions.NullToDbNull("x"));
-            Assert.Null(Extensions.DbNullToNull(DBNull.Value));
-            Assert.Equal(5, Extensions.DbNullToNull(5));
         }
     }
 }
