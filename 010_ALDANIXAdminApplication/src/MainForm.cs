@@ -62,9 +62,9 @@ namespace ALDANIX.AdminApplication
             Row(Action("Assign facilities", (s, e) => new AssignFacilitiesForm().ShowDialog(this)), null);
             Row(Action("Export forms", (s, e) => new FormsExportForm().ShowDialog(this)), null);
             Row(roles, Action("Role details", (s, e) => OpenRole()));
-            Row(repos, Action("Restore backup file", async (s, e) => await Restore()));
+            Row(repos, Action("Restore backup file", async (s, e) => await Reported(Restore)));
             Row(from, to);
-            Row(Action("Migrate reports", async (s, e) => await Migrate(false)), Action("Resume jobs file", async (s, e) => await Migrate(true)));
+            Row(Action("Migrate reports", async (s, e) => await Reported(() => Migrate(false))), Action("Resume jobs file", async (s, e) => await Reported(() => Migrate(true))));
             Row(status, null);
             panel.SetColumnSpan(status, 2);
             Controls.Add(panel);
@@ -75,6 +75,22 @@ namespace ALDANIX.AdminApplication
             if (roles.SelectedItem is RoleInfo role)
             {
                 new RoleDetailsForm { RoleInfo = ALDANIXService.GetEntity<RoleInfo>("Role", role.Key) }.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// Shows the error of an async action as Program reports failing actions; its
+        /// Application.ThreadException hook never sees these.
+        /// </summary>
+        private async Task Reported(Func<Task> action)
+        {
+            try
+            {
+                await action();
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show(this, exc.Message, "ALDANIX Admin");
             }
         }
 

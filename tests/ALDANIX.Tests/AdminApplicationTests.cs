@@ -191,7 +191,7 @@ namespace ALDANIX.Tests
         }
 
         [Fact]
-        public void RoleDetails_OverrideRequestTickItemsEditTileSave_ChangesRoleAndDashboardOnTheCore()
+        public void RoleDetails_OverrideRequestTickItemsEditTileAndMenuItemSave_ChangesRoleAndDashboardOnTheCore()
         {
             var tiles = new[] { new { Key = "T1", Title = "Open orders", GridViewKey = "G1" }, new { Key = "T2", Title = "Patients", GridViewKey = "G1" } };
             var menu = new[] { new { Key = "MN1", Title = "Reports", State = "reports" } };
@@ -218,12 +218,15 @@ namespace ALDANIX.Tests
                 tileGrid.Rows.Cast<DataGridViewRow>().First(r => ((DashboardPermissionItem)r.DataBoundItem).Key == "T2").Selected = true;
                 using (new Dialogs(EditJson(j => j["Title"] = "Patient list")))
                     F<ToolStripMenuItem>(form, "toolStripMenuItem1").PerformClick();
+                F<DataGridView>(form, "dataGridViewMenuItemsPermissions").Rows[0].Selected = true;
+                using (new Dialogs(EditJson(j => j["Title"] = "Billing")))
+                    F<ToolStripMenuItem>(form, "toolStripMenuItem2").PerformClick();
 
                 Click(form, "button2");
                 var summary = F<RichTextBox>(form, "richTextBoxDescription").Text;
                 Assert.Contains("|Open orders|T1|", summary);
                 Assert.Contains("|Patient list|T2|", summary);
-                Assert.Contains("|Reports|MN1|", summary);
+                Assert.Contains("|Billing|MN1|", summary);
                 Assert.Contains("|DR1|", summary);
 
                 Click(form, "button3");
@@ -237,6 +240,7 @@ namespace ALDANIX.Tests
                 Assert.Equal("F1", request.Filters.Single().Values.Single().ToString());
                 var page = JArray.Parse(File.ReadAllText(Path.Combine(core.DataFolder, "DashboardPage.json"))).Single();
                 Assert.Equal(new[] { "Open orders", "Patient list" }, page["Tiles"].Select(t => (string)t["Item"]["Title"]));
+                Assert.Equal("Billing", (string)JObject.Parse((string)page["Menu"].Single()["Item"])["Title"]);
             }
         }
 

@@ -6,8 +6,8 @@ using Newtonsoft.Json;
 namespace ALDANIX.AdminApplication.Forms
 {
     /// <summary>
-    /// Shows an object as indented JSON for editing; OK parses the text back into Item, Cancel
-    /// leaves Item as it was.
+    /// Shows an object as indented JSON for editing; OK fills the object it was given from the text
+    /// (lists replaced) or, given none, parses a new Item; Cancel leaves Item as it was.
     /// </summary>
     public class DetailsForm<T> : Form
     {
@@ -22,7 +22,11 @@ namespace ALDANIX.AdminApplication.Forms
             {
                 try
                 {
-                    Item = JsonConvert.DeserializeObject<T>(textBox.Text);
+                    var edited = JsonConvert.DeserializeObject<T>(textBox.Text);
+                    if (Item == null)
+                        Item = edited;
+                    else
+                        JsonConvert.PopulateObject(textBox.Text, Item, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
                     DialogResult = DialogResult.OK;
                 }
                 catch (JsonException exc)
