@@ -578,9 +578,8 @@ namespace LimsConnect
             {
                 var testOrder = GetEntityItem("TestOrder", key);
 
-                // JObject.Add throws if "Name" already exists, so an order that already has a Name
-                // cannot be moved.
-                testOrder.Add("Name", "LIMS Error");
+                // The indexer sets "Name" whether or not the order already has one.
+                testOrder["Name"] = "LIMS Error";
 
                 // Add it to the "Pending Order" list"
                 AddOrUpdateEntityItem("PendingOrder", testOrder);
