@@ -32,6 +32,7 @@ namespace LimsConnect
                 watcher.NotifyFilter = NotifyFilters.LastWrite;
                 watcher.Filter = "*.*";
                 watcher.Changed += new FileSystemEventHandler(OnChanged);
+                watcher.SynchronizingObject = this;
 
                 // Begin watching.
                 watcher.EnableRaisingEvents = true;
@@ -127,8 +128,8 @@ namespace LimsConnect
 
         private void OnChanged(object sender, FileSystemEventArgs e)
         {
-            // The name check ignores case. The handler runs on a watcher thread, not the UI
-            // thread.
+            // The name check ignores case. The handler is marshalled to the UI thread through
+            // the watcher's synchronizing object.
             if (e.Name.ToLower() == "kill.now")
             {
                 try
