@@ -247,8 +247,13 @@ namespace LimsConnect
             {
                 var readValue = FileCache.LoadFromFile<RunnerInfo>(file);
 
-                // A load that returns null is not checked here, so one unreadable runner file
-                // throws and stops the whole scan.
+                // A load that returns null is skipped, so one unreadable runner file does not
+                // stop the whole scan.
+                if (readValue == null)
+                {
+                    continue;
+                }
+
                 readValue.FileLocation = file;
 
                 returnList.Add(readValue);
@@ -279,6 +284,11 @@ namespace LimsConnect
             foreach (var file in files)
             {
                 var readValue = FileCache.LoadFromFile<EntityItemKeyInfo>(file);
+
+                if (readValue == null)
+                {
+                    continue;
+                }
 
                 // The source path is kept so the caller can find the file this indexer came from.
                 readValue.SyncFileLocation = file;
