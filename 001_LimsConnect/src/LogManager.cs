@@ -22,8 +22,8 @@ namespace LimsConnect
         /// </summary>
         private static int _failCounter = 0;
         /// <summary>
-        /// Every logged line, event or error, waits here until an error triggers a send, so events
-        /// are sent along with the next error.
+        /// While sends are still attempted, every logged line, event or error, waits here until an
+        /// error triggers a send, so events are sent along with the next error.
         /// </summary>
         private static List<string> _emailCache = new List<string>();
         #endregion
@@ -95,7 +95,14 @@ namespace LimsConnect
 
             lock (cacheLock)
             {
-                _emailCache.Add(goodText);
+                if (_settings != null && Convert.ToInt32(_settings.ErrorEmailFailAfter) <= _failCounter)
+                {
+                    _emailCache.Clear();
+                }
+                else
+                {
+                    _emailCache.Add(goodText);
+                }
             }
 
 
