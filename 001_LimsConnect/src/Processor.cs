@@ -373,9 +373,9 @@ namespace LimsConnect
                         {
                             var results = syncer.GetNextSyncRecords();
                             // A null result means the client's sync file request failed, and the
-                            // request is simply made again.
+                            // request is made again on the next pass.
                             if (results == null) // error processing sync file request.
-                                continue;
+                                break;
                             if (results.Count < 1)
                                 break;
                             results.ForEach((journalInfo) =>
@@ -634,6 +634,7 @@ namespace LimsConnect
                         // was in a different journal, for other Clients!
                         // - remove it before next push.
                         Journalizer.ArchiveRunner(runner);
+                        continue;
                     }
                     // The runner is started on a background task and is not awaited. Its archiving
                     // here therefore happens while it may still be running.
@@ -658,13 +659,13 @@ namespace LimsConnect
                     {
                         foreach (var journal in items)
                         {
-                            // A delete journal is archived even if the delete failed. On failure,
+                            // A delete journal is archived only if the delete succeeded. On failure,
                             // ProcessDeleteFromClientJorunal has already rewritten or error-filed
                             // it.
                             if (journal.CrudAction.ToLower() == "delete")
                             {
-                                ProcessDeleteFromClientJorunal(clientSyncInfo, syncClient, journal);
-                                Journalizer.ArchiveJournal(journal);
+                                if (ProcessDeleteFromClientJorunal(clientSyncInfo, syncClient, journal))
+                                    Journalizer.ArchiveJournal(journal);
                             }
                             else
                             {

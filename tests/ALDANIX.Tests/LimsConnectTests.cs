@@ -44,13 +44,19 @@ namespace ALDANIX.Tests
                 : new MessageResponse { Result = true, Message = $"{name}-{Interlocked.Increment(ref keys)}" };
         }
 
-        public MessageResponse DeleteItem(string aldanixEntityName, string uniqueId) => new MessageResponse { Result = true };
+        public MessageResponse DeleteItem(string aldanixEntityName, string uniqueId)
+        {
+            if (Refusing.ContainsKey(name)) throw new Exception("delete refused");
+            Received.Enqueue($"{name} Delete {aldanixEntityName} {uniqueId}");
+            return new MessageResponse { Result = true };
+        }
+
         public void ProcessingSyncRecord(string clientSyncKey) { }
         public void ArchieveSyncRecord(string clientSyncKey) { }
         public void CleanUpArchives() { }
         public void SynchronizeAllData(string entityName) { }
         public void SynchronizeQueriedData(string entityName, string fieldName, string value) { }
-        public void RunMethod(RunnerInfo runner) { }
+        public void RunMethod(RunnerInfo runner) => Received.Enqueue($"{name} Run {runner.MethodName}");
         public string SupportEmailAddress => "support@127.0.0.1";
         public void Dispose() { }
     }
@@ -171,6 +177,53 @@ namespace ALDANIX.Tests
                 Call(processor, "Processor", "DoSyncProcess");
                 Assert.Empty(Directory.GetFiles(folder, "*.Journal"));
                 Assert.Equal("Update", FileCache.LoadFromFile<SyncIndex>(Assert.Single(Directory.GetFiles(folder, "*.ERROR"))).CrudAction);
+            }
+        }
+
+        [Fact]
+        public void FailedDelete_StaysForTheNextRunUntilTheClientTakesIt()
+        {
+            using (var core = new CoreStandIn())
+            {
+                var journals = NewFolder();
+                var settings = WriteSettings(core, journals, "LabD");
+                var connector = new CoreConnector(settings);
+                var dr = connector.AddOrUpdateEntityItem("Physician", new { Name = "Dr" });
+                SyncOnce();
+                connector.RemoveEntityItem("Physician", (string)dr["Key"]);
+                var folder = Path.Combine(journals, "LabD");
+
+                LimsConnectTestClient.Refusing["LabD"] = true;
+                SyncOnce();
+                var kept = FileCache.LoadFromFile<SyncIndex>(Assert.Single(Directory.GetFiles(folder, "*.Journal")));
+                Assert.Equal(("Delete", 2), (kept.CrudAction, kept.SyncAttempts));
+
+                LimsConnectTestClient.Refusing.TryRemove("LabD", out _);
+                SyncOnce();
+                Assert.Empty(Directory.GetFiles(folder, "*.Journal"));
+                Assert.Contains(LimsConnectTestClient.Received, r => r.StartsWith("LabD Delete Physician labd-"));
+            }
+        }
+
+        [Fact]
+        public void Runners_RunOnlyOnTheirOwnClient_AnUnreadableOneIsSkipped()
+        {
+            using (var core = new CoreStandIn())
+            {
+                var journals = NewFolder();
+                WriteSettings(core, journals, "LabX");
+                var folder = Path.Combine(journals, "LabX");
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "RunMethod_Empty.Runner"), "");
+                FileCache.DumpToFile(Path.Combine(folder, "RunMethod_Other.Runner"), new RunnerInfo { ClientName = "LabY", MethodName = "Other" });
+                FileCache.DumpToFile(Path.Combine(folder, "RunMethod_Own.Runner"), new RunnerInfo { ClientName = "LabX", MethodName = "Own" });
+
+                SyncOnce();
+
+                Assert.True(SpinWait.SpinUntil(() => LimsConnectTestClient.Received.Contains("LabX Run Own"), 5000));
+                Thread.Sleep(500);
+                Assert.DoesNotContain("LabX Run Other", LimsConnectTestClient.Received);
+                Assert.Empty(Directory.GetFiles(folder, "RunMethod_O*.Runner"));
             }
         }
 
