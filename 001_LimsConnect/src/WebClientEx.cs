@@ -24,10 +24,11 @@ namespace LimsConnect
 
         protected override WebRequest GetWebRequest(Uri address)
         {
-            // The timeout is applied to every request. It defaults to 0 unless set, and that would
-            // make requests fail at once.
+            // The timeout is applied to every request when set; otherwise the request keeps its
+            // own default.
             WebRequest req = base.GetWebRequest(address);
-            req.Timeout = this.Timeout;
+            if (this.Timeout != 0)
+                req.Timeout = this.Timeout;
             if (req is HttpWebRequest)
                 (req as HttpWebRequest).CookieContainer = this.CookieContainer;
 
