@@ -227,7 +227,6 @@ namespace ALDANIX.EvlaTra
         /// </summary>
         public void FixIds()
         {
-            var entity = Common.GetEntityTranslator("TestOrder");
             var missing = new List<string>();
 
             var pageSize = 200;
@@ -266,7 +265,7 @@ namespace ALDANIX.EvlaTra
                     var localKey = localId.ToString();
                     if (localKey != rec.GetKey(Globals.KeyName))
                     {
-                        ((TestOrderInfo)entity.GetALDANIXModel(localKey)).UpsertKey(Globals.KeyName, localKey);
+                        rec.UpsertKey(Globals.KeyName, localKey);
                         Core.AddOrUpdateEntityItem("TestOrder", rec);
                     }
                 }
