@@ -125,6 +125,21 @@ namespace ALDANIX.Tests
         }
 
         [Fact]
+        public void PatientWithoutBirthDate_ReachesTheCoreWithoutOne()
+        {
+            lims.Execute("Insert Into RASCLIENTS (ORIGREC, RASCLIENTID, COMPNAME) Values (1, 'C1', 'Clinic One')");
+            lims.Execute("Insert Into PATIENTS (ORIGREC, PID, RASCLIENTID, FIRST_NAME, LAST_NAME) Values (3, 'P3', 'C1', 'Ann', 'Lee')");
+            Pending("PATIENTS", 3);
+            using (var core = new CoreStandIn())
+            {
+                RunLimsConnect(core);
+
+                var patient = Assert.Single(Repo(core, "Patient"));
+                Assert.Equal(("Ann", JTokenType.Null), ((string)patient["FirstName"], patient["DateOfBirth"].Type));
+            }
+        }
+
+        [Fact]
         public void CoreRecords_ReachTheLimsAndGetItsKeys()
         {
             lims.Execute("Insert Into RASCLIENTS (ORIGREC, RASCLIENTID, COMPNAME) Values (1, 'C1', 'Clinic One')");

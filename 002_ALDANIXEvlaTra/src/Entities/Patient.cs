@@ -125,9 +125,9 @@ namespace ALDANIX.EvlaTra.Entities
             if (facility != null)
                 item.FacilityKey = facility.Key;
 
-            // The birth date is converted to UTC before only the date part is kept. A local time
-            // near midnight can therefore shift the stored date by a day.
-            item.DateOfBirth = Convert.ToDateTime(row["BIRTHDATE"].DbNullToNull()).ToUniversalTime().ToShortDateString();
+            // Only the date part of the birth date is kept, without any time zone conversion.
+            var birthDate = row["BIRTHDATE"].DbNullToNull();
+            item.DateOfBirth = birthDate == null ? null : Convert.ToDateTime(birthDate).ToShortDateString();
             item.City = Convert.ToString(row["CITY"].DbNullToNull());
             item.Email = Convert.ToString(row["EMAIL"].DbNullToNull());
             item.ExternalPid = Convert.ToString(row["EXTERNAL_PID"].DbNullToNull());
