@@ -44,7 +44,7 @@ namespace ALDANIX.EvlaTra.Entities
                 $"select tgs.ORIGREC, tgs.SYNONIM, tgs.NamingConvention, tgn.CATEGORY " +
                 $"from TESTGROUPSYNONIMS tgs " +
                 $"Inner join TESTGROUPNAMES tgn on tgn.TESTGROUPNAME = tgs.TESTGROUPNAME " +
-                $"where tgs.ORIGREC = {origrecId} and (NAMINGCONVENTION = 'Quant' or NAMINGCONVENTION = 'Qual' or NAMINGCONVENTION = 'Reflex') and tgn.STATUS = 'Active'");
+                $"where tgs.ORIGREC = {origrecId} and (NAMINGCONVENTION = 'Quant' or NAMINGCONVENTION = 'Qual' or NAMINGCONVENTION = 'Reflex' or NAMINGCONVENTION = 'Urine') and tgn.STATUS = 'Active'");
 
             foreach (DataRow dataRow in dataTable.Rows)
                 return ConvertToALDANIX(dataRow);
