@@ -29,11 +29,11 @@ namespace ALDANIX.EvlaTra.Entities
             string sql = "select distinct rs.TESTGROUPNAME,tgn.USAGE,rs.RASCLIENTID from RASCLIENT_STANDINGORDERS rs inner join TESTGROUPNAMES tgn on rs.TESTGROUPNAME = tgn.TESTGROUPNAME where rs.STATUS = 'Active'";
             var dtStandingOrderProfiles = DataAccess.GetDataTable(sql);
             List<string> processed = new List<string>();
-            bool dataSet1 = false, dataSet2 = false;
+            bool dataSet1 = true, dataSet2 = true;
             foreach (System.Data.DataRow profile in dtStandingOrderProfiles.Rows)
             {
-                // Rows are skipped until the profile named EXAMPLE HEALTH GROUP-PANEL-A is
-                // reached; once that flag is set, every later row is processed.
+                // Rows are skipped only while this flag is unset; it starts set, so every
+                // row is processed.
                 if (!dataSet1 && profile["TESTGROUPNAME"].ToString() != "EXAMPLE HEALTH GROUP-PANEL-A")
                     continue;
                 dataSet1 = true;
@@ -62,8 +62,8 @@ namespace ALDANIX.EvlaTra.Entities
                 var dtTests = DataAccess.GetDataTable(sql);
                 foreach (System.Data.DataRow test in dtTests.Rows)
                 {
-                    // Tests are likewise skipped until the row MDA/MDEA/MDMA, Quant, Urine NextGen
-                    // Menu is reached; the flag carries over into later profiles.
+                    // Tests are likewise skipped only while this flag is unset; it starts set,
+                    // so every test row of every profile is processed.
                     if (!dataSet2 && (test["TESTGROUPNAME"].ToString() != "MDA/MDEA/MDMA" || test["CATEGORY"].ToString() != "Quant" || test["CAT2"].ToString() != "Urine NextGen Menu"))
                         continue;
 
