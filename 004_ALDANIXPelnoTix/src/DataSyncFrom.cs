@@ -138,7 +138,7 @@ namespace ALDANIX.PelnoTix
                     // carry an entity name that the server accepts and that ConvertRowIntoObject
                     // recognises.
                     var origrow = GetRecordFromEntity(entityName, entityKey);
-                    var obj = ConvertRowIntoObject(origrow, entityName);
+                    var obj = origrow != null ? ConvertRowIntoObject(origrow, entityName) : null;
 
                     var syncinfo = new SyncInfo();
                     // The trimmed trigger key is what Cleanup later writes into its template, so
