@@ -60,13 +60,16 @@ namespace ALDANIX.Testing.Helpers
             while (Math.Truncate(number) != 0);
 
             // Step back to the last power that still gave a whole part, then divide again. 1536
-            // becomes 1.50 kb. Below 1024 bytes, including 0, order ends at 0, no case matches,
-            // and the result stays empty.
+            // becomes 1.50 kb. Below 1024 bytes, including 0, order ends at 0 and the size is
+            // shown in bytes.
             order--;
             number = bytes / Math.Pow(1024, order);
 
             switch(order)
             {
+                case 0:
+                    result = string.Format("{0:0.00} b", number);
+                    break;
                 case 1:
                     result = string.Format("{0:0.00} kb", number);
                     break;
