@@ -35,7 +35,7 @@ namespace LimsConnect
         /// A new file each day, e.g. Error_2024-03-05.log and Event_2024-03-05.log.
         /// </summary>
         private static string _logFileName { get { return DateTime.Now.ToString("yyyy-MM-dd") + ".log"; } }
-        public static string LogPath { get { return string.Format("{0}\\Logs", AppDomain.CurrentDomain.BaseDirectory).Replace(@"\\", @"\"); } }
+        public static string LogPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs"); } }
 
         #region Setup
         /// <summary>

@@ -12,7 +12,7 @@ namespace ALDANIX.ZALRIRIX
         enum LogType { Error, Event, Info }
         #region Variables and Properties
         private string LogFileName { get; set; }
-        public string LogPath => string.Format(@"{0}\Logs", AppDomain.CurrentDomain.BaseDirectory).Replace(@"\\", @"\");
+        public string LogPath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
         public string LogFilePath => Path.Combine(LogPath, LogFileName);
 
         private object locker = new object();

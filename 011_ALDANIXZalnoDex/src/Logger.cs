@@ -19,9 +19,7 @@ namespace ALDANIX.ZalnoDex
         {
             get
             {
-                // Collapses the doubled backslash that appears when BaseDirectory already ends
-                // with one.
-                return $@"{AppDomain.CurrentDomain.BaseDirectory}\Logs".Replace("\\\\", "\\");
+                return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
             }
         }
 
