@@ -81,11 +81,14 @@ namespace ALDANIX.Business.DataRequest
                     // Replaces every match of the name at once, so a repeated name keeps one
                     // number. A name that is a prefix of a longer one also replaces the start of
                     // it.
-                    refactory = refactory.Replace(source, string.Format("@{0}", argNumber)
-                        );
+                    if (!Enumerable.Range(0, argNumber).Any(n => source == "@" + n))
+                    {
+                        refactory = refactory.Replace(source, string.Format("@{0}", argNumber)
+                            );
 
 
-                    argNumber = argNumber + 1;
+                        argNumber = argNumber + 1;
+                    }
                     // Steps past the @ and the first digit just written before searching again.
                     indexOfArg = indexOfArg + 2;
 

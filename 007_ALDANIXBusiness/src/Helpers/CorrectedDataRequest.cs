@@ -74,9 +74,12 @@ namespace ALDANIX.Business.Helpers
                 if (ir <= ix) ir = retval.Length;
 
                 var key = retval.Substring(ix, ir - ix);
-                retval = retval.Replace(key, string.Format("@{0}", i));
+                if (!Enumerable.Range(0, i).Any(n => key == "@" + n))
+                {
+                    retval = retval.Replace(key, string.Format("@{0}", i));
 
-                i++;
+                    i++;
+                }
                 ix += 2;
                 ix = retval.IndexOf("@", ix);
                 indexlist.Clear();
