@@ -87,6 +87,7 @@ namespace ALDANIX.Tests
             yield return new object[] { FieldFilterInfo.IsNotNull("DateReceived"), "Job-A,Job-B" };
             yield return new object[] { FieldFilterInfo.BetweenDates("DateReceived", Day.AddMinutes(-1), Day.AddHours(1)), "Job-A" };
             yield return new object[] { new FieldFilterInfo { FieldName = "Name", Operator = (int)FilterOperator.NotEqual, Values = { "job-a" } }, "Job-B,Job-C" };
+            yield return new object[] { new FieldFilterInfo { FieldName = "NumberOfSamples", Operator = (int)FilterOperator.NotEqual, Values = { 2, 5 } }, "Job-C" };
         }
 
         [Theory]

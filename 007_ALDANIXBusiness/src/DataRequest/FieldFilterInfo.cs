@@ -1,6 +1,7 @@
 using ALDANIX.Business.Enums;
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -45,6 +46,8 @@ namespace ALDANIX.Business.DataRequest
         private string CreateWhereClause(FieldFilterInfo info)
         {
             System.Collections.Generic.List<PropertyInfo> props = GetFieldPropertyInfo(info.FieldName, RecordType);
+            info = info.Clone();
+            info.Values = info.Values.Select(v => v is string text ? EscapeLiteral(text) : v).ToList();
             switch (info.Operator)
             {
                 case 1:
@@ -116,11 +119,11 @@ namespace ALDANIX.Business.DataRequest
                 {
                     if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(String))
                     {
-                        return (props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToString().ToLower().Contains(\"" + value + $@"""))");
+                        return (props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToString().ToLower().Contains(\"" + value.ToLower() + $@"""))");
                     }
                     else
                     {
-                        return ("(" + props[0].Name + "." + props[1].Name + @" != null && " + props[0].Name + "." + props[1].Name + @".ToString().Contains(""" + value + @""")))");
+                        return ("(" + props[0].Name + "." + props[1].Name + @" != null && " + props[0].Name + "." + props[1].Name + @".ToString().Contains(""" + value + @"""))");
                     }
                 }
                 else if (props.Count() == 1)
@@ -178,7 +181,7 @@ namespace ALDANIX.Business.DataRequest
                             if (values.Count > 1)
                             {
                                 Iterate = false;
-                                return "(" + Name + " In (" + string.Join(",", values) + "))";
+                                return "(" + Name + " In (" + string.Join(",", values.Select(ListLiteral)) + "))";
                             }
                             else
                                 return "";
@@ -343,6 +346,33 @@ namespace ALDANIX.Business.DataRequest
             return string.Format("DateTime(\"{0:yyyy-M-d  H:m}\")", dateTime);
         }
 
+        private static string EscapeLiteral(string value)
+        {
+            return value?.Replace("\\", "\\\\").Replace("\"", "\\\"");
+        }
+
+        private static string ListLiteral(object value)
+        {
+            string s = Convert.ToString(value);
+            if (value is bool || double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out _))
+                return s;
+            return "\"" + s + "\"";
+        }
+
+        private static bool IsNumericType(System.Type type)
+        {
+            System.Type t = Nullable.GetUnderlyingType(type) ?? type;
+            return (t.IsPrimitive && t != typeof(bool) && t != typeof(char)) || t == typeof(decimal);
+        }
+
+        private static string DateOfBirthComparison(string name, string op, string value)
+        {
+            if (!DateTime.TryParse(value, out DateTime d))
+                return "";
+            d = d.ToUniversalTime();
+            return name + " " + op + " " + string.Format("DateTime({0},{1},{2})", d.Year, d.Month, d.Day);
+        }
+
         public static string TruncateDateTimeToQuery(string valuePath, DateTruncateMode truncateModeMode)
         {
             if (truncateModeMode == DateTruncateMode.Year)
@@ -374,7 +404,7 @@ namespace ALDANIX.Business.DataRequest
                     }
                     else
                     {
-                        return props[0].Name + "." + props[1].Name + $@" != null && " + props[0].Name + "." + props[1].Name + @".ToLower() != """ + value?.ToString().ToLower() + $@""")";
+                        return "(" + props[0].Name + "." + props[1].Name + $@" != null && " + props[0].Name + "." + props[1].Name + @".ToLower() != """ + value?.ToString().ToLower() + $@""")";
 
                     }
                 }
@@ -385,7 +415,9 @@ namespace ALDANIX.Business.DataRequest
 
                     if (values.Count > 1)
                     {
-                        return Name + " Not In (\"" + string.Join("\",\"", values.Cast<String>().ToArray()) + $@""")";
+                        if (IsNumericType(pi.PropertyType))
+                            return Name + " Not In (" + string.Join(",", values.Select(o => Convert.ToString(o, CultureInfo.InvariantCulture))) + ")";
+                        return Name + " Not In (\"" + string.Join("\",\"", values.Select(o => Convert.ToString(o)).ToArray()) + $@""")";
                     }
 
                     if (Name.ToLower().Contains("dateofbirth"))
@@ -419,13 +451,13 @@ namespace ALDANIX.Business.DataRequest
                             if (columnType == "System.DateOnly")
                             {
                                 dateValue = $"DateTime(\"{d.Year}-{d.Month}-{d.Day}\")";
-                                return Name + " != null AND " + Name + ".Value.Date != " + dateValue;
+                                return Name + " != null AND " + Name + ".Date != " + dateValue;
                             }
                             else if (columnType == "System.Date")
                             {
                                 dateValue = DateTimeToQuery(d);
                                 string dateValue2 = DateTimeToQuery(d.AddDays(1));
-                                return Name + " != null AND (" + Name + ".Value < " + dateValue + " OR " + Name + ".Value >= " + dateValue2 + ")";
+                                return "(" + Name + " < " + dateValue + " OR " + Name + " >= " + dateValue2 + ")";
                             }
                             else
                                 return Name + " != " + dateValue;
@@ -482,7 +514,7 @@ namespace ALDANIX.Business.DataRequest
 
             foreach (var item in values)
             {
-                var clause = fnCreateClause(item.ToString());
+                var clause = fnCreateClause(Convert.ToString(item));
                 if (!string.IsNullOrEmpty(clause))
                     clauses.Add(clause);
                 if (!Iterate)
@@ -490,7 +522,7 @@ namespace ALDANIX.Business.DataRequest
             }
 
             if (clauses.Any())
-                return "(" + string.Join(" OR ", clauses) + ")";
+                return "(" + string.Join(" AND ", clauses) + ")";
             return "";
         }
 
@@ -504,7 +536,7 @@ namespace ALDANIX.Business.DataRequest
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + @" == null)";
+                    return "(" + props[0].Name + "." + props[1].Name + @" == null)";
                 }
             }
             else
@@ -521,7 +553,7 @@ namespace ALDANIX.Business.DataRequest
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + @" != null)";
+                    return "(" + props[0].Name + "." + props[1].Name + @" != null)";
                 }
             }
             else
@@ -534,11 +566,11 @@ namespace ALDANIX.Business.DataRequest
             {
                 if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(String))
                 {
-                    return props[0].Name + ".Any(it." + props[1].Name + @" == null || !it." + props[1].Name + @".ToLower().Contains(""" + value + @"""))";
+                    return props[0].Name + ".Any(it." + props[1].Name + @" == null || !it." + props[1].Name + @".ToLower().Contains(""" + value.ToLower() + @"""))";
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + @" == null || !" + props[0].Name + "." + props[1].Name + @".Contains(""" + value + @"""))";
+                    return "(" + props[0].Name + "." + props[1].Name + @" == null || !" + props[0].Name + "." + props[1].Name + @".Contains(""" + value + @"""))";
                 }
             }
             else if (props.Count() == 1)
@@ -643,11 +675,11 @@ namespace ALDANIX.Business.DataRequest
                 {
                     if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(String))
                     {
-                        return props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToLower().StartsWith(\"" + value + $@"""))";
+                        return props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToLower().StartsWith(\"" + value.ToLower() + $@"""))";
                     }
                     else
                     {
-                        return props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".StartsWith(\"" + value + @"""))";
+                        return "(" + props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".StartsWith(\"" + value + @"""))";
                     }
                 }
                 else if (props.Count() == 1)
@@ -690,7 +722,7 @@ namespace ALDANIX.Business.DataRequest
                 {
                     if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(String))
                     {
-                        return props[0].Name + ".Any(it." + props[1].Name + @" == null || !it." + props[1].Name + @".ToLower().StartsWith(""" + value + @"""))";
+                        return props[0].Name + ".Any(it." + props[1].Name + @" == null || !it." + props[1].Name + @".ToLower().StartsWith(""" + value.ToLower() + @"""))";
                     }
                     else
                     {
@@ -735,11 +767,11 @@ namespace ALDANIX.Business.DataRequest
             {
                 if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(String))
                 {
-                    return props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToLower().EndsWith(\"" + value + $@"""))";
+                    return props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToLower().EndsWith(\"" + value.ToLower() + $@"""))";
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".EndsWith(\"" + value + @"""))";
+                    return "(" + props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".EndsWith(\"" + value + @"""))";
                 }
             }
             else if (props.Count() == 1)
@@ -764,7 +796,7 @@ namespace ALDANIX.Business.DataRequest
             {
                 if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(String))
                 {
-                    return props[0].Name + ".Any(it." + props[1].Name + @" == null || !it." + props[1].Name + @".ToLower().EndsWith(""" + value + @"""))";
+                    return props[0].Name + ".Any(it." + props[1].Name + @" == null || !it." + props[1].Name + @".ToLower().EndsWith(""" + value.ToLower() + @"""))";
                 }
                 else
                 {
@@ -797,7 +829,7 @@ namespace ALDANIX.Business.DataRequest
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " > \"" + value + @""")";
+                    return "(" + props[0].Name + "." + props[1].Name + " > \"" + value + @""")";
                 }
             }
             else if (props.Count() == 1)
@@ -808,6 +840,8 @@ namespace ALDANIX.Business.DataRequest
                 if (Name.ToLower().Contains("dateofbirth"))
                 {
                     Name = "Convert.ToDateTime(" + Name + ")";
+                    if (pi.PropertyType == typeof(String))
+                        return DateOfBirthComparison(Name, ">", value);
                 }
 
                 switch (pi.PropertyType.ToString())
@@ -863,7 +897,7 @@ namespace ALDANIX.Business.DataRequest
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " >= \"" + value + @""")";
+                    return "(" + props[0].Name + "." + props[1].Name + " >= \"" + value + @""")";
                 }
             }
             else if (props.Count() == 1)
@@ -874,6 +908,8 @@ namespace ALDANIX.Business.DataRequest
                 if (Name.ToLower().Contains("dateofbirth"))
                 {
                     Name = "Convert.ToDateTime(" + Name + ")";
+                    if (pi.PropertyType == typeof(String))
+                        return DateOfBirthComparison(Name, ">=", value);
                 }
 
                 switch (pi.PropertyType.ToString())
@@ -925,7 +961,7 @@ namespace ALDANIX.Business.DataRequest
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " < \"" + value + @""")";
+                    return "(" + props[0].Name + "." + props[1].Name + " < \"" + value + @""")";
                 }
             }
             else if (props.Count() == 1)
@@ -936,6 +972,8 @@ namespace ALDANIX.Business.DataRequest
                 if (Name.ToLower().Contains("dateofbirth"))
                 {
                     Name = "Convert.ToDateTime(" + Name + ")";
+                    if (pi.PropertyType == typeof(String))
+                        return DateOfBirthComparison(Name, "<", value);
                 }
 
                 switch (pi.PropertyType.ToString())
@@ -988,7 +1026,7 @@ namespace ALDANIX.Business.DataRequest
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " <= \"" + value + $@""")";
+                    return "(" + props[0].Name + "." + props[1].Name + " <= \"" + value + $@""")";
                 }
             }
             else if (props.Count() == 1)
@@ -999,6 +1037,8 @@ namespace ALDANIX.Business.DataRequest
                 if (Name.ToLower().Contains("dateofbirth"))
                 {
                     Name = "Convert.ToDateTime(" + Name + ")";
+                    if (pi.PropertyType == typeof(String))
+                        return DateOfBirthComparison(Name, "<=", value);
                 }
 
                 switch (pi.PropertyType.ToString())
@@ -1019,7 +1059,7 @@ namespace ALDANIX.Business.DataRequest
                             else if(columnType == "System.Date")
                             {
                                 string dateValue = DateTimeToQuery(d.AddDays(1));
-                                return Name + " != null AND " + TruncateDateTimeToQuery(Name + ".Value", DateTruncateMode.Minute) + " < " + dateValue + " ";
+                                return TruncateDateTimeToQuery(Name, DateTruncateMode.Minute) + " < " + dateValue + " ";
                             }
                             string dateValue1 = DateTimeToQuery(d);
                             return TruncateDateTimeToQuery(Name ?? "", DateTruncateMode.Minute) + " <= " + dateValue1;
@@ -1070,7 +1110,7 @@ namespace ALDANIX.Business.DataRequest
                     }
                     else
                     {
-                        return "(" + props[0].Name + "." + props[1].Name + @" != null && " + props[0].Name + "." + props[1].Name + @".ToString().Contains(""" + value + @""")))";
+                        return "(" + props[0].Name + "." + props[1].Name + @" != null && " + props[0].Name + "." + props[1].Name + @".ToString().Contains(""" + value + @"""))";
                     }
                 }
                 else if (props.Count() == 1)
