@@ -247,11 +247,11 @@ namespace ALDANIX.Business.DataSynchronization
                 {
                     if (typeof(System.Collections.IEnumerable).IsAssignableFrom(props[0].PropertyType) && props[0].PropertyType != typeof(string))
                     {
-                        whereClauseString = props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToString().ToLower().Contains(\"" + value + "\"))";
+                        whereClauseString = props[0].Name + ".Any(it." + props[1].Name + " != null && it." + props[1].Name + ".ToString().ToLower().Contains(\"" + value.ToLower() + "\"))";
                     }
                     else
                     {
-                        whereClauseString = "(" + props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".ToString().Contains(\"" + value + "\")))";
+                        whereClauseString = "(" + props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".ToString().Contains(\"" + value + "\"))";
                     }
                 }
                 else if (props.Count(x => x != null) == 1)
@@ -301,7 +301,7 @@ namespace ALDANIX.Business.DataSynchronization
                             break;
                         case "System.Collections.Generic.IEnumerable`1[System.String]":
                         case "System.Collections.Generic.List`1[System.String]":
-                            whereClauseString = $"({props[0].Name} != null && {props[0].Name}.Any(it != null && it.ToString().ToLower().Contains(\"{value.ToLower()}\"))";
+                            whereClauseString = $"({props[0].Name} != null && {props[0].Name}.Any(it != null && it.ToString().ToLower().Contains(\"{value.ToLower()}\")))";
                             break;
                         default:
                             if (values.Count > 1)
@@ -404,7 +404,8 @@ namespace ALDANIX.Business.DataSynchronization
                         }
                         else
                         {
-                            return "(" + fieldName + " != null && " + fieldName + ".ToLower() == " + "\"" + values[0].ToString().ToLower() + "\")";
+                            var equalsValue = values[0].ToString().ToLower();
+                            return "(" + fieldName + " != null && " + fieldName + ".ToLower() == " + (equalsValue.Length == 0 ? "String.Empty" : "\"" + equalsValue + "\"") + ")";
                         }
                     case "System.Nullable`1[System.DateTime]":
                         DateTime nullableDateVal;
@@ -486,7 +487,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return $"{props[0].Name}.{props[1].Name} != null && {props[0].Name}.{props[1].Name}.ToLower() != \"{values[0].ToString().ToLower()}\")";
+                    return $"({props[0].Name}.{props[1].Name} != null && {props[0].Name}.{props[1].Name}.ToLower() != \"{values[0].ToString().ToLower()}\")";
                 }
             }
 
@@ -530,14 +531,14 @@ namespace ALDANIX.Business.DataSynchronization
                             if (columnType == "System.DateOnly")
                             {
                                 dateValString = $"DateTime(\"{dateVal.Year}-{dateVal.Month}-{dateVal.Day}\")";
-                                return $"{fieldName} != null AND {fieldName}.Value.Date != {dateValString}";
+                                return $"{fieldName} != null AND {fieldName}.Date != {dateValString}";
                             }
 
                             if (columnType == "System.Date")
                             {
                                 dateValString = this.DateTimeToQuery(dateVal);
                                 var dateValString2 = this.DateTimeToQuery(dateVal.AddDays(1));
-                                return $"{fieldName} != null AND ({fieldName}.Value < {dateValString} OR {fieldName}.Value >= {dateValString2})";
+                                return $"({fieldName} < {dateValString} OR {fieldName} >= {dateValString2})";
                             }
 
 
@@ -588,7 +589,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " == null)";
+                    return "(" + props[0].Name + "." + props[1].Name + " == null)";
                 }
             }
             else
@@ -607,7 +608,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " != null)";
+                    return "(" + props[0].Name + "." + props[1].Name + " != null)";
                 }
             }
             else
@@ -626,7 +627,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " == null || !" + props[0].Name + "." + props[1].Name + ".Contains(\"" + value + "\"))";
+                    return "(" + props[0].Name + "." + props[1].Name + " == null || !" + props[0].Name + "." + props[1].Name + ".Contains(\"" + value + "\"))";
                 }
             }
             else if (props.Count(x => x != null) == 1)
@@ -755,7 +756,7 @@ namespace ALDANIX.Business.DataSynchronization
                     }
                     else
                     {
-                        whereClauseString = props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".StartsWith(\"" + value + "\"))";
+                        whereClauseString = "(" + props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".StartsWith(\"" + value + "\"))";
                     }
                 }
                 else if (props.Count(x => x != null) == 1)
@@ -869,7 +870,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".EndsWith(\"" + value + "\"))";
+                    return "(" + props[0].Name + "." + props[1].Name + " != null && " + props[0].Name + "." + props[1].Name + ".EndsWith(\"" + value + "\"))";
                 }
             }
             else if (props.Count(x => x != null) == 1)
@@ -938,7 +939,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " > \"" + value + "\")";
+                    return "(" + props[0].Name + "." + props[1].Name + " > \"" + value + "\")";
                 }
             }
             else if (props.Count(x => x != null) == 1)
@@ -1013,7 +1014,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " >= \"" + value + "\")";
+                    return "(" + props[0].Name + "." + props[1].Name + " >= \"" + value + "\")";
                 }
             }
             else if (props.Count(x => x != null) == 1)
@@ -1083,7 +1084,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " < \"" + value + "\")";
+                    return "(" + props[0].Name + "." + props[1].Name + " < \"" + value + "\")";
                 }
             }
             else if (props.Count(x => x != null) == 1)
@@ -1151,7 +1152,7 @@ namespace ALDANIX.Business.DataSynchronization
                 }
                 else
                 {
-                    return props[0].Name + "." + props[1].Name + " <= \"" + value + "\")";
+                    return "(" + props[0].Name + "." + props[1].Name + " <= \"" + value + "\")";
                 }
             }
             else if (props.Count(x => x != null) == 1)
@@ -1183,7 +1184,7 @@ namespace ALDANIX.Business.DataSynchronization
                             if (columnType == "System.Date")
                             {
                                 var dateValString2 = this.DateTimeToQuery(dateVal.AddDays(1));
-                                return $"{fieldName} != null AND {fieldName}.Value < {dateValString2}";
+                                return $"{fieldName} < {dateValString2}";
                             }
 
                             return fieldName + " <= " + this.DateTimeToQuery(dateVal);
