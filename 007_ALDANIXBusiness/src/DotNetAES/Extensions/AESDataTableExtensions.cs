@@ -120,14 +120,14 @@ namespace DotNetAES.Extensions
                 // One output row per input row, decrypted with that row's own IV.
                 DataRow rowDecrypted = dataDecrypted.NewRow();
 
-                // The condition below also requires a non-empty ignore list, so with no ignore
-                // names nothing is decrypted and every value is copied as is.
+                // With no ignore names, every non-empty column other than the IV column is
+                // decrypted.
                 foreach (DataColumn column in data.Columns)
                 {
                     //Default Checks
                     if (column.ColumnName.ToLower() != ivColumnName.ToLower() && row[column] != DBNull.Value &&
-                        !string.IsNullOrWhiteSpace(row[column].ToString()) && ignoreColumns != null && ignoreColumns.Length != 0 
-                        && !ignoreColumns.Contains(column.ColumnName))
+                        !string.IsNullOrWhiteSpace(row[column].ToString()) && (ignoreColumns == null
+                        || !ignoreColumns.Contains(column.ColumnName)))
                     {
                         //Decrypt and store to rowDecrypted
                         rowDecrypted[column.ColumnName] = AES.DecryptToType<string>(row[column], key, row[ivColumnName]);
@@ -381,8 +381,8 @@ namespace DotNetAES.Extensions
                 // The output row starts empty and every column is set below.
                 DataRow rowEncrypted = dataEncrypted.NewRow();
 
-                // The encrypt condition below requires a non-empty ignore list, so with no ignore
-                // names the values are copied unencrypted apart from the new IV.
+                // With no ignore names, every non-empty column other than the IV column is
+                // encrypted.
                 foreach (DataColumn column in data.Columns)
                 {
                     // The IV column is filled with this row's IV regardless of the ignore list.
@@ -391,8 +391,8 @@ namespace DotNetAES.Extensions
                         rowEncrypted[column.ColumnName] = iv;
                     }
                     else if (row[column] != DBNull.Value && !string.IsNullOrWhiteSpace(row[column].ToString()) &&
-                        ignoreColumns != null && ignoreColumns.Length != 0 &&
-                        !ignoreColumns.Contains(column.ColumnName)) //Ignore some columns
+                        (ignoreColumns == null ||
+                        !ignoreColumns.Contains(column.ColumnName))) //Ignore some columns
                     {
                         //Encrypt and store to rowEncrypted DataRow
                         rowEncrypted[column.ColumnName] = AES.EncryptToString(row[column].ToString(), key, iv);
