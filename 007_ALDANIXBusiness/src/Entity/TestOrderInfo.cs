@@ -3897,6 +3897,7 @@ namespace ALDANIX.Business.Entity
             PatientSocialSecurityNumber = patient.SocialSecurityNumber;
             PatientAddress = patient.Address;
             PatientAddressLine2 = patient.Address2;
+            PatientCity = patient.City;
             PatientState = patient.State;
             PatientZipCode = patient.ZipCode;
             PatientCounty = patient.County;
