@@ -44,8 +44,8 @@ namespace ALDANIX.Business.Exceptions
             if (!string.IsNullOrEmpty(Subject)) text.Add("Subject: \t " + Subject);
             text.Add("Message: \t " + Message);
             text.Add("Stack: \t " + StackTrace + "\n");
-            // Writes ToString() of this object, not the Full property.
-            text.Add("Full: \t " + this.ToString());
+            // Writes the Full property.
+            text.Add("Full: \t " + Full);
             text.Add("=====================================================================");
 
             return string.Join("\n", text);
