@@ -24,13 +24,14 @@ namespace ALDANIX.Business
         {
             get
             {
-                // Collapses doubled backslashes, so a CacheLocation ending in a backslash still
-                // yields a single separator before "Logs".
+                // Collapses doubled backslashes after any leading network-share prefix, so a
+                // CacheLocation ending in a backslash still yields a single separator before "Logs".
                 string location = ServiceSettings.CacheLocation + "\\Logs";
 
                 if (location.Contains("\\\\"))
                 {
-                    location = location.Replace("\\\\", "\\");
+                    string prefix = location.StartsWith("\\\\") ? "\\\\" : string.Empty;
+                    location = prefix + location.Substring(prefix.Length).Replace("\\\\", "\\");
                 }
 
                 return location;
