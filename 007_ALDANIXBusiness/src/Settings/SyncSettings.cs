@@ -115,6 +115,12 @@ namespace ALDANIX.Business.Settings
             CorePass = settings.CorePass;
 
             NumberToSyncAtOneTime = settings.NumberToSyncAtOneTime;
+            OutcomeShowAlways = settings.OutcomeShowAlways;
+
+            SlackHook = settings.SlackHook;
+            SlackChannelName = settings.SlackChannelName;
+            SlackUserName = settings.SlackUserName;
+            SlackPostable = settings.SlackPostable;
 
             // Assigns the source list itself, so later changes to either object's synchronizer
             // list show in both.
