@@ -139,7 +139,7 @@ namespace ALDANIX.Business.SupportClasses
 
                 foreach ( var sub in subComponents)
                 {
-                    if (sub == comp)
+                    if (sub == component)
                     {
                         break;
                     }
