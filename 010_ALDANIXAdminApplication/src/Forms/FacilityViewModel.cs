@@ -11,7 +11,7 @@ namespace ALDANIX.AdminApplication.Forms
 
             if ((entityObject != null) && (entityObject.Name != null) && (this.Name != null))
             {
-                return entityObject.Name.CompareTo(this.Name);
+                return this.Name.CompareTo(entityObject.Name);
             }
 
             // Returned when obj is not an EntityBase or either Name is null, so such items always
