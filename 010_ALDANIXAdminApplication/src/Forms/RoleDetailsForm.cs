@@ -51,8 +51,17 @@ public partial class RoleDetailsForm : Form
         // Returns the grid ids used by the model's lookup fields. It also includes the grids of
         // any lookup form's model, found recursively. The HashSet drops duplicates within one
         // model tree.
+        // Models already walked; a model reached again adds nothing, since its grids were already
+        // returned once and AppendGrids keeps them.
+        var visitedModels = new HashSet<string>();
+
         List<string> GetModelGrids(string modelKey)
         {
+            if (!visitedModels.Add(modelKey))
+            {
+                return new List<string>();
+            }
+
             var model = ALDANIXService.GetModel(modelKey);
 
             HashSet<string> grids = new HashSet<string>();
