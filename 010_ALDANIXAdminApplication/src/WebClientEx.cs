@@ -22,9 +22,10 @@ namespace ALDANIX.AdminApplication
         protected override WebRequest GetWebRequest(Uri address)
         {
             WebRequest request = base.GetWebRequest(address);
-            // Timeout is in milliseconds and replaces the request's own default on every call, so
-            // set it before the first request.
-            request.Timeout = Timeout;
+            // Timeout is in milliseconds and, once set, replaces the request's own default on every
+            // call, so set it before the first request.
+            if (Timeout != 0)
+                request.Timeout = Timeout;
             if (request is HttpWebRequest)
             {
                 (request as HttpWebRequest).CookieContainer = CookieContainer;
