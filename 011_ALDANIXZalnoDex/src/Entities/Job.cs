@@ -297,10 +297,10 @@ namespace ALDANIX.ZalnoDex.Entities
             jobInfo.AuthorizationNotes = Convert.ToString(row["AUTHORISATION_NOTES"].DbNullToNull())?.Trim();
             jobInfo.AuthorizedBy = Convert.ToString(row["AUTHORISER"].DbNullToNull())?.Trim();
             jobInfo.DateAuthorized = Convert.ToDateTime(row["DATE_AUTHORISED"].DbNullToNull());
-            jobInfo.DateCompleted = Convert.ToDateTime(row["DATE_COMPLETED"].DbNullToNull());
+            jobInfo.DateCompleted = row["DATE_COMPLETED"].DbNullToNull() == null ? (DateTime?)null : Convert.ToDateTime(row["DATE_COMPLETED"]);
             jobInfo.DateCreated = Convert.ToDateTime(row["DATE_CREATED"].DbNullToNull());
             jobInfo.DateReceived = Convert.ToDateTime(row["DATE_RECEIVED"].DbNullToNull());
-            jobInfo.DateStarted = Convert.ToDateTime(row["DATE_TO_START"].DbNullToNull());
+            jobInfo.DateStarted = row["DATE_TO_START"].DbNullToNull() == null ? (DateTime?)null : Convert.ToDateTime(row["DATE_TO_START"]);
             jobInfo.Lot = Convert.ToString(row["BROWSE_DESCRIPTION"].DbNullToNull())?.Trim();
             jobInfo.NumberOfSamples = Convert.ToInt32(row["SAMPLES_TO_DO"].DbNullToNull());
             jobInfo.Submitter = Convert.ToString(row["SUBMITTER_OPER"].DbNullToNull())?.Trim();
