@@ -89,7 +89,7 @@ namespace ALDANIX.ZalnoDex.Entities
                 // A page with fewer rows than the 100-row page size is taken as the last one. For
                 // example, 250 matches come back as pages of 100, 100 and 50, and the loop stops
                 // after the third request.
-                if (dt.Rows.Count < 100) break;
+                if (dt == null || dt.Rows.Count < 100) break;
                 page++;
                 // The same request document is sent again with only PAGE changed, so the filter,
                 // page size and schema settings carry over to every page.
@@ -105,7 +105,7 @@ namespace ALDANIX.ZalnoDex.Entities
             var doc = DataAccess.GetDocument();
             doc.SetResponseType(Low.ResponseType.DataXml);
 
-            var nav = doc.AddEntity("REPOTING");
+            var nav = doc.AddEntity(SMEntityName);
             var act = nav.AddAction("SEARCH");
             act.AddParameter("BROWSE_ONLY", "False");
             act.AddParameter("FILTER_1_PROPERTY", fieldName);
