@@ -107,9 +107,9 @@ namespace ALDANIX.ZalnoDex.Entities
                 }
                 // The loop stops once a page returns fewer than 199 rows, so a page of exactly 199
                 // also ends paging. Page bounds grow as 1-200, then 201-400, then 401-600, because
-                // startRow gains endRow before endRow gains 200.
+                // each page starts one row after the previous end.
                 if (dt.Rows.Count < 199) break;
-                startRow += endRow;
+                startRow = endRow + 1;
                 endRow += 200;
             }
         }
@@ -142,7 +142,7 @@ namespace ALDANIX.ZalnoDex.Entities
                     }
                 }
                 if (dt.Rows.Count < 199) break;
-                startRow += endRow;
+                startRow = endRow + 1;
                 endRow += 200;
             }
         }
@@ -248,8 +248,8 @@ namespace ALDANIX.ZalnoDex.Entities
             item.DateResultsAvailable = Convert.ToDateTime(row["DATERESAVAIL"].DbNullToNull());
             item.DateResultsRequested = Convert.ToDateTime(row["DATERESREQ"].DbNullToNull());
             item.DateAuthorized = Convert.ToDateTime(row["DATE_AUTHORISED"].DbNullToNull());
-            item.DateCompleted = Convert.ToDateTime(row["DATE_COMPLETED"].DbNullToNull());
-            item.DateStarted = Convert.ToDateTime(row["DATE_STARTED"].DbNullToNull());
+            item.DateCompleted = row["DATE_COMPLETED"].DbNullToNull() == null ? (DateTime?)null : Convert.ToDateTime(row["DATE_COMPLETED"]);
+            item.DateStarted = row["DATE_STARTED"].DbNullToNull() == null ? (DateTime?)null : Convert.ToDateTime(row["DATE_STARTED"]);
             item.DateTested = Convert.ToDateTime(row["TEST_DATE"].DbNullToNull());
             item.GradeCode = Convert.ToString(row["GRADE_CODE"].DbNullToNull())?.Trim();
             item.Hazard = Convert.ToString(row["HAZARD"].DbNullToNull())?.Trim();
@@ -324,7 +324,7 @@ namespace ALDANIX.ZalnoDex.Entities
                     sample.Results.AddRange(reporting);
                 }
                 if (dt.Rows.Count < 199) break;
-                startRow += endRow;
+                startRow = endRow + 1;
                 endRow += 200;
             }
         }
@@ -359,7 +359,7 @@ namespace ALDANIX.ZalnoDex.Entities
 
                 }
                 if (dt.Rows.Count < 199) break;
-                startRow += endRow;
+                startRow = endRow + 1;
                 endRow += 200;
             }
 
@@ -437,7 +437,7 @@ namespace ALDANIX.ZalnoDex.Entities
                     }
                 }
                 if (dt.Rows.Count < 199) break;
-                startRow += endRow;
+                startRow = endRow + 1;
                 endRow += 200;
             }
 
@@ -616,13 +616,12 @@ namespace ALDANIX.ZalnoDex.Entities
                             logger.LogError(ex);
                         }
                     }
-                    // A page of 100 rows is below 199, so the loop stops after the first page even
-                    // when more rows match. Only a first page of 199 or more rows would continue,
-                    // and the first page holds at most 100.
-                    if (dt.Rows.Count < 199) break;
-                    // Unlike the other loops, each page here starts one row after the previous
-                    // end. The first page holds rows 1-100 and later pages hold 101-300 and
-                    // 301-500, so only the first page is smaller.
+                    // The loop stops once a page returns fewer rows than its span less one, so a
+                    // full first page of 100 rows continues paging.
+                    if (dt.Rows.Count < endRow - startRow) break;
+                    // Each page starts one row after the previous end. The first page holds rows
+                    // 1-100 and later pages hold 101-300 and 301-500, so only the first page is
+                    // smaller.
                     startRow = endRow+1;
                     endRow += 200;
                 }
