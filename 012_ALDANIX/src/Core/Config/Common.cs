@@ -64,7 +64,11 @@ namespace ALDANIX.Core.Config
             else
             {
                 // With no settings file, the current AllSettings is written out and returned; on a
-                // first run this is null.
+                // first run a default instance is created first.
+                if (AllSettings == null)
+                {
+                    AllSettings = new CoreSettingsAll();
+                }
                 FileCache.DumpToFile(settingsFullPath, AllSettings);
             }
 
