@@ -152,8 +152,8 @@ namespace ALDANIX.ZalnoDex.Entities
                         string identity = row["IDENTITY"].DbNullToNull()?.ToString();
                         var bizEntity = ConvertToALDANIX(row);
                         // The listed identifiers are still converted and processed, but they are
-                        // marked New, so UpdateItem returns early for them instead of starting a
-                        // sync.
+                        // marked New rather than Active, so the sync records of their orders
+                        // (CustomerIsActive) and the Active-only sample syncs leave them out.
                         if (ignoredIdentifiers.Contains(identity))
                         {
                             bizEntity.InternalStatus = PortalStatus.New;
