@@ -910,9 +910,9 @@ namespace LimsConnect
 		/// client with a one-hour timeout. Both use CookieJar, so they share the login session. The
 		/// shared one is not synchronized across threads.
 		/// </summary>
-		public static WebClientEx GetWebClient(bool differntInstance = true)
+		public static WebClientEx GetWebClient(bool differentInstance = true)
 		{
-			if (differntInstance)
+			if (differentInstance)
 			{
                 return new WebClientEx(CookieJar)
                 {

@@ -31,7 +31,7 @@ namespace LimsConnect
        /// Take the data that is passed in and put index journals into all the other sync clients
        /// </summary>
        /// <param name="info"></param>
-        public static void DistributJournalToOtherClients(SyncIndex info)
+        public static void DistributeJournalToOtherClients(SyncIndex info)
         {
             var fromName = info.SyncFrom;
 
@@ -51,7 +51,7 @@ namespace LimsConnect
         ///  Take the data that is passed in and put index journals into all the other sync clients
         /// </summary>
         /// <param name="info"></param>
-        public static void DistributJournal(SyncIndex info)
+        public static void DistributeJournal(SyncIndex info)
         {
             var fromName = info.SyncFrom;
 
@@ -76,7 +76,7 @@ namespace LimsConnect
         /// put the transaction files into the client trans folder so the sync client can take the files and go
         /// </summary>
         /// <param name="info"></param>
-        public static void DistributRunner(RunnerInfo info)
+        public static void DistributeRunner(RunnerInfo info)
         {
             var forName = info.ClientName;
 

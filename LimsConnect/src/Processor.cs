@@ -322,7 +322,7 @@ namespace LimsConnect
 
                     syncIndexinfo.SyncFrom = "ALDANIX";
                     syncIndexinfo.SyncAttempts = 0;
-                    Journalizer.DistributJournal(syncIndexinfo);
+                    Journalizer.DistributeJournal(syncIndexinfo);
                     // Each journal is archived on the core right after it is copied to the local
                     // journals, so the next batch does not return it again.
                     this.Core.ArchiveJournalFile(syncIndexinfo.ClientSyncId);
@@ -335,7 +335,7 @@ namespace LimsConnect
             foreach (var runner in runners)
             {
                 foundEntries = true;
-                Journalizer.DistributRunner(runner);
+                Journalizer.DistributeRunner(runner);
                 Core.ArchiveJournalFile(runner.FromKey);
                 SyncStatus.LogEvent($".... RUNNER: [{runner.MethodName}]");
                 count += 1;
@@ -416,7 +416,7 @@ namespace LimsConnect
                     SyncStatus.LogEvent(warning);
                     SyncStatus.LogError(ex.ToString(), true);
                     if (!string.IsNullOrEmpty(supportEmail))
-                        NotifiyClientOfError(clientSyncInfo.Name, $"{warning} \n\r {ex.ToString()}", supportEmail);
+                        NotifyClientOfError(clientSyncInfo.Name, $"{warning} \n\r {ex.ToString()}", supportEmail);
                 }
                 SyncStatus.LogEvent("}");
             });
@@ -561,7 +561,7 @@ namespace LimsConnect
                                 item.SetKey("ALDANIX", key);
                                 // Only after the core has given a key is the change passed on to
                                 // the other clients, now carrying the core key.
-                                Journalizer.DistributJournalToOtherClients(item);
+                                Journalizer.DistributeJournalToOtherClients(item);
 
                             }
                         }
@@ -660,11 +660,11 @@ namespace LimsConnect
                         foreach (var journal in items)
                         {
                             // A delete journal is archived only if the delete succeeded. On failure,
-                            // ProcessDeleteFromClientJorunal has already rewritten or error-filed
+                            // ProcessDeleteFromClientJournal has already rewritten or error-filed
                             // it.
                             if (journal.CrudAction.ToLower() == "delete")
                             {
-                                if (ProcessDeleteFromClientJorunal(clientSyncInfo, syncClient, journal))
+                                if (ProcessDeleteFromClientJournal(clientSyncInfo, syncClient, journal))
                                     Journalizer.ArchiveJournal(journal);
                             }
                             else
@@ -709,7 +709,7 @@ namespace LimsConnect
                     {
                         runInfo.Results = $"ERROR! {ex.ToString()}";
                         Journalizer.ArchiveRunner(runInfo);
-                        NotifiyClientOfError(clientName, $"Error trying to Run the Method!  The Runner \"{runInfo.MethodName}\": \n\r{ex.ToString()}", client.SupportEmailAddress);
+                        NotifyClientOfError(clientName, $"Error trying to Run the Method!  The Runner \"{runInfo.MethodName}\": \n\r{ex.ToString()}", client.SupportEmailAddress);
                         return false;
                     }
                 }
@@ -722,7 +722,7 @@ namespace LimsConnect
         /// Sends at most one error email per client every two minutes. A client already listed gets
         /// its stamp refreshed instead of a new wait.
         /// </summary>
-        void NotifiyClientOfError(string clientName, string message, string emailAddress)
+        void NotifyClientOfError(string clientName, string message, string emailAddress)
         {
             var found = NotifiedSystems.FirstOrDefault(x => x.Name == clientName);
             if (found != null)
@@ -813,7 +813,7 @@ namespace LimsConnect
                 return true;
             }
         }
-        bool ProcessDeleteFromClientJorunal(SyncClientInfo clientInfo, ISynchronizer client, SyncIndex journal)
+        bool ProcessDeleteFromClientJournal(SyncClientInfo clientInfo, ISynchronizer client, SyncIndex journal)
         {
             var logEntry = $"{journal.Title}";
             SyncStatus.LogEvent($".... {logEntry}");
@@ -930,7 +930,7 @@ namespace LimsConnect
                 if (journal.SyncAttempts > 2)
                 {
                     SendErrorJournal(journal);
-                    NotifiyClientOfError(clientInfo.Name, $"Error trying to Sync the journal \"{logEntry}\": \n\r{ex.ToString()}", client.SupportEmailAddress);
+                    NotifyClientOfError(clientInfo.Name, $"Error trying to Sync the journal \"{logEntry}\": \n\r{ex.ToString()}", client.SupportEmailAddress);
                 }
                 else
                 {
