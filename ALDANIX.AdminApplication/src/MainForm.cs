@@ -112,7 +112,7 @@ namespace ALDANIX.AdminApplication
         /// </summary>
         private async Task Migrate(bool resume)
         {
-            var helper = new ReportMigraitonHelper { StartDate = from.Value.Date, EndDate = to.Value.Date.AddDays(1) };
+            var helper = new ReportMigrationHelper { StartDate = from.Value.Date, EndDate = to.Value.Date.AddDays(1) };
             if (resume)
             {
                 helper.LoadFromJobsFile(JobsFile);

@@ -337,8 +337,8 @@ namespace ALDANIX.ZALRIRIX
             if (!Directory.Exists(cacheFolder)) Directory.CreateDirectory(cacheFolder);
             // Only .Synced files are deleted, so pending work survives; a file that fails to
             // delete is skipped and tried again on the next cleanup.
-            var filse = Directory.GetFiles(cacheFolder, "*.Synced");
-            foreach (var file in filse)
+            var files = Directory.GetFiles(cacheFolder, "*.Synced");
+            foreach (var file in files)
             {
                 try
                 {

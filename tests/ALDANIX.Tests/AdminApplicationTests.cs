@@ -266,13 +266,13 @@ namespace ALDANIX.Tests
             var jobsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
             using (var core = Core(new Dictionary<string, object> { ["Report"] = reports }))
             {
-                var helper = new ReportMigraitonHelper { StartDate = new DateTime(2026, 3, 1), EndDate = new DateTime(2026, 4, 1) };
+                var helper = new ReportMigrationHelper { StartDate = new DateTime(2026, 3, 1), EndDate = new DateTime(2026, 4, 1) };
                 await helper.FilterReport();
                 Assert.Equal(new[] { "RP1", "RP2" }, helper.Reports.Select(r => r.Key));
                 helper.AddJobs();
                 helper.SaveJobsToFile(jobsFile);
 
-                var resumed = new ReportMigraitonHelper();
+                var resumed = new ReportMigrationHelper();
                 resumed.LoadFromJobsFile(jobsFile);
                 await resumed.Migrate();
                 Assert.All(resumed.Jobs, j => Assert.Equal(MigrationJobStatus.Done, j.Status));
@@ -289,7 +289,7 @@ namespace ALDANIX.Tests
         {
             using (var core = Core(new Dictionary<string, object> { ["Report"] = new[] { new { Key = "RP1" } } }))
             {
-                var helper = new ReportMigraitonHelper();
+                var helper = new ReportMigrationHelper();
                 helper.AddJob(new ReportInfo { Key = "GONE" });
                 helper.AddJob(new ReportInfo { Key = "RP1" });
                 var reported = new List<MigrationJob>();

@@ -13,7 +13,7 @@ namespace ALDANIX.AdminApplication.Forms.Migration
     /// Keeps the reports found for a date range and the migration jobs built from them; the job
     /// list can be saved, reloaded and pruned.
     /// </summary>
-    public class ReportMigraitonHelper
+    public class ReportMigrationHelper
     {
         public List<ReportInfo> Reports { get; set; } = new List<ReportInfo>();
 
