@@ -52,7 +52,7 @@ namespace LimsConnect
 
         public static void Setup(SyncSettings settings)
         {
-            (_settings) = settings;
+            _settings = settings;
         }
 
         #endregion
@@ -134,7 +134,7 @@ namespace LimsConnect
             var failedToSend = false;
 
             // Setup must have run first, or _settings is null here and the background task fails.
-            if (Convert.ToInt32(_settings.ErrorEmailFailAfter) <= Convert.ToInt32(_failCounter.ToString()))
+            if (Convert.ToInt32(_settings.ErrorEmailFailAfter) <= _failCounter)
             {
                 return;
             }
