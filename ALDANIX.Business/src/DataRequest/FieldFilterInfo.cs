@@ -47,7 +47,7 @@ namespace ALDANIX.Business.DataRequest
         {
             System.Collections.Generic.List<PropertyInfo> props = GetFieldPropertyInfo(info.FieldName, RecordType);
             info = info.Clone();
-            info.Values = info.Values.Select(v => v is string text ? EscapeLiteral(text) : v).ToList();
+            info.Values = info.Values?.Select(v => v is string text ? EscapeLiteral(text) : v).ToList();
             switch (info.Operator)
             {
                 case 1:
