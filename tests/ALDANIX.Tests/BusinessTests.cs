@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Dynamic.Core;
 using ALDANIX.Business;
 using ALDANIX.Business.DataRequest;
+using ALDANIX.Business.DataSynchronization;
 using ALDANIX.Business.Entity;
 using ALDANIX.Business.Entity.Environmental;
 using ALDANIX.Business.Enums;
@@ -67,7 +68,7 @@ namespace ALDANIX.Tests
         {
             new JobInfo { Name = "Job-A", FacilityName = "Acme Labs", Status = "Open", NumberOfSamples = 2, DateReceived = Day.ToUniversalTime() },
             new JobInfo { Name = "Job-B", FacilityName = "Borealis", Status = "Held", NumberOfSamples = 5, DateReceived = Day.AddHours(3).ToUniversalTime() },
-            new JobInfo { Name = "Job-C", FacilityName = "ACME West", Status = "", NumberOfSamples = 9, DateReceived = null },
+            new JobInfo { Name = "Job-C", FacilityName = "ACME West", Status = "", NumberOfSamples = 25, DateReceived = null },
         };
 
         static string Run(FieldFilterInfo filter)
@@ -95,6 +96,22 @@ namespace ALDANIX.Tests
         public void FieldFilter_WhereClauseSelectsTheMatchingRecords(FieldFilterInfo filter, string expected)
         {
             Assert.Equal(expected, Run(filter));
+        }
+
+        // ---- DataFilter where-clauses, the same way ----
+
+        public static IEnumerable<object[]> DataFilters()
+        {
+            yield return new object[] { DataFilter.ContainsValue("FacilityName", "acme\""), "" };
+            yield return new object[] { DataFilter.InValues("NumberOfSamples", new List<object> { 2 }), "Job-A" };
+        }
+
+        [Theory]
+        [MemberData(nameof(DataFilters))]
+        public void DataFilter_WhereClauseSelectsTheMatchingRecords(DataFilter filter, string expected)
+        {
+            var where = filter.ConvertToWhereClause(typeof(JobInfo));
+            Assert.Equal(expected, string.Join(",", Jobs().AsQueryable().Where(where).Select(j => j.Name).ToList()));
         }
 
         [Theory]

@@ -141,6 +141,8 @@ namespace ALDANIX.Business.DataSynchronization
         private string CreateWhereClause(DataFilter info)
         {
             var props = GetFieldPropertyInfo(info.FieldName, RecordType);
+            info = info.Clone();
+            info.Values = info.Values?.Select(v => v is string text ? EscapeLiteral(text) : v).ToList();
 
             switch (info.Operator)
             {
@@ -475,6 +477,15 @@ namespace ALDANIX.Business.DataSynchronization
         {
             var returnVal = $"DateTime(\"{dateTime:yyyy-M-d  H:m}\")";
             return returnVal;
+        }
+
+        /// <summary>
+        /// A string value as it stands inside a quoted literal; a quote becomes \u0022, which the folding of
+        /// "" in ConvertToWhereClause leaves whole.
+        /// </summary>
+        private static string EscapeLiteral(string value)
+        {
+            return value.Replace("\\", "\\\\").Replace("\"", "\\u0022");
         }
 
         private string CreateNotEqualsClause(List<PropertyInfo> props, List<Object> values, string columnType)
@@ -1226,6 +1237,11 @@ namespace ALDANIX.Business.DataSynchronization
             if (values.Count == 0)
             {
                 return "(false)";
+            }
+            // An Int32 field is matched by value: the Contains clause compares its text, where 1 would also match 10.
+            if (props.Count(x => x != null) == 1 && (props[0].PropertyType == typeof(int) || props[0].PropertyType == typeof(int?)))
+            {
+                return "(" + props[0].Name + " In (" + string.Join(",", values) + "))";
             }
             return this.CreateContainsClause(props, values);
         }
