@@ -101,8 +101,7 @@ namespace ALDANIX.EvlaTra
 
 
         /// <summary>
-        /// Never cleared, so each call to GetListOfTables appends the full list again and
-        /// duplicates build up.
+        /// Filled anew by each call to GetListOfTables.
         /// </summary>
         static List<string> TableListing = new List<string>();
 
@@ -110,6 +109,7 @@ namespace ALDANIX.EvlaTra
         {
             var dt = GetDataTable("SELECT [TABLE_CATALOG], [TABLE_SCHEMA], [TABLE_NAME], [TABLE_TYPE] FROM information_schema.tables ORDER BY TABLE_NAME", null);
 
+            TableListing.Clear();
             foreach (DataRow dr in dt.Rows)
             {
                 TableListing.Add(Convert.ToString(dr["Table_Name"]));
@@ -209,7 +209,7 @@ namespace ALDANIX.EvlaTra
         /// </summary>
         private static Dictionary<string, string> GetAlias(ref string sql)
         {
-            var rgx = new Regex(@"(\[\S*\])");
+            var rgx = new Regex(@"(\[\S*?\])");
             var matches = rgx.Matches(sql);
             var aliases = new Dictionary<string, string>();
             var selectCounter = 0;
@@ -553,8 +553,9 @@ namespace ALDANIX.EvlaTra
             var parrmList = new List<object>();
 
             // The service takes positional "?" markers, so named parameters are gathered in the
-            // order they appear in the text, then replaced.
-            var SQL = sqlStatement.Replace(":", "@");
+            // order they appear in the text, then replaced. A ':' name prefix becomes '@'; quoted
+            // literals are left as they are.
+            var SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
 
             if (@params == null)
             {
@@ -572,9 +573,9 @@ namespace ALDANIX.EvlaTra
                 if (SQL.Contains(newKey))
                 {
                     // Wraps each known name as ?@name? so a split on "?@" yields the names in text
-                    // order; a name that is a prefix of another can be wrapped twice.
+                    // order; a name is matched whole, not inside a longer one.
                     var tempKey = string.Format("?{0}?", newKey);
-                    SQL = SQL.Replace(newKey, tempKey);
+                    SQL = Regex.Replace(SQL, Regex.Escape(newKey) + @"\b", tempKey);
                 }
             }
 
@@ -603,7 +604,7 @@ namespace ALDANIX.EvlaTra
 
             // Second pass starts again from the original text and turns each named parameter into
             // a bare "?".
-            SQL = sqlStatement.Replace(":", "@");
+            SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
             foreach (var paramData in @params)
             {
                 var newKey = paramData.Key;
@@ -615,7 +616,7 @@ namespace ALDANIX.EvlaTra
                 if (SQL.Contains(newKey))
                 {
                     const string tempKey = "?";
-                    SQL = SQL.Replace(newKey, tempKey);
+                    SQL = Regex.Replace(SQL, Regex.Escape(newKey) + @"\b", tempKey);
                 }
             }
 
@@ -640,8 +641,8 @@ namespace ALDANIX.EvlaTra
                     {
                         // Restores the original bracketed column name behind each fieldN
                         // placeholder.
-                        dt.Columns[index].ColumnName = aliases[columnName];
-                        dt.Columns[index].Caption = aliases[columnName];
+                        dt.Columns[index].ColumnName = aliases[columnName.ToLower()];
+                        dt.Columns[index].Caption = aliases[columnName.ToLower()];
                     }
                 }
             }
@@ -657,7 +658,7 @@ namespace ALDANIX.EvlaTra
         {
             var parrmList = new List<object>();
 
-            var SQL = sqlStatement.Replace(":", "@");
+            var SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
 
             if (@params == null)
             {
@@ -675,7 +676,7 @@ namespace ALDANIX.EvlaTra
                 if (SQL.Contains(newKey))
                 {
                     var tempKey = string.Format("?{0}?", newKey);
-                    SQL = SQL.Replace(newKey, tempKey);
+                    SQL = Regex.Replace(SQL, Regex.Escape(newKey) + @"\b", tempKey);
                 }
             }
 
@@ -701,7 +702,7 @@ namespace ALDANIX.EvlaTra
                 }
             }
 
-            SQL = sqlStatement.Replace(":", "@");
+            SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
             foreach (var paramData in @params)
             {
                 var newKey = paramData.Key;
@@ -713,7 +714,7 @@ namespace ALDANIX.EvlaTra
                 if (SQL.Contains(newKey))
                 {
                     const string tempKey = "?";
-                    SQL = SQL.Replace(newKey, tempKey);
+                    SQL = Regex.Replace(SQL, Regex.Escape(newKey) + @"\b", tempKey);
                 }
             }
 
