@@ -42,8 +42,8 @@ namespace ALDANIX.PelnoTix
         }
 
         /// <summary>
-        /// Sends the request and deserializes the reply text. Any exception from the service call
-        /// is caught, and its text takes the reply's place in the deserializer.
+        /// Sends the request and deserializes the reply text. An exception from the service call
+        /// reaches the caller as it is.
         /// </summary>
         public static Thermo.SM.LIMSML.Helper.Low.Limsml ProcessCommand(string requestXml)
         {
@@ -61,7 +61,7 @@ namespace ALDANIX.PelnoTix
             }
             catch (Exception err)
             {
-                limsText = err.ToString();
+                throw;
             }
 
             // A new XmlSerializer is built on each call, so the type mapping is set up every time.
