@@ -223,6 +223,7 @@ namespace ALDANIX.Tests
         [InlineData(FilterOperator.DoesNotContain, "Name", "Virus", "T2,T3")]
         [InlineData(FilterOperator.StartWith, "Name", "Lip", "T2")]
         [InlineData(FilterOperator.EndWith, "Name", "PCR", "T1")]
+        [InlineData(FilterOperator.EndWith, "Name", "d", "T3")]
         [InlineData(FilterOperator.IsNull, "Category", "", "T3")]
         [InlineData(FilterOperator.IsNotNull, "Category", "", "T1,T2")]
         [InlineData(FilterOperator.Greater, "DateStarted", "2024-01-15", "T2")]
@@ -262,6 +263,33 @@ namespace ALDANIX.Tests
             request.Filters.Clear();
             request.PageNumber = 0;
             Assert.Equal("T2,T3,T1", string.Join(",", d.Query(request).Data.Cast<TestInfo>().Select(x => x.Key)));
+            d.CloseDB();
+        }
+
+        public class NewItemTest : TestInfo
+        {
+            public static NewItemTest DefaultNewItem() => new NewItemTest { Name = "default" };
+        }
+
+        [Fact]
+        public void Driver_NewItemComesFromTheRecordsDefaultNewItem()
+        {
+            Assert.Equal("default", Driver<NewItemTest>("NewItem").GetNewItem().Name);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Driver_BackupAndRefresh_BeforeTheStoreIsOpened()
+        {
+            Seeded().CloseDB();
+
+            var d = Driver<TestInfo>("Test");
+            var backup = await (System.Threading.Tasks.Task<string>)d.GetType().GetMethod("BackupDatabase").Invoke(d, new object[] { false });
+            Assert.True(File.Exists(backup));
+            d.CloseDB();
+
+            d = Driver<TestInfo>("Test");
+            await d.RefreshDatabase(new DateTime(2000, 1, 1));
+            Assert.Equal(3, d.Count());
             d.CloseDB();
         }
 

@@ -948,7 +948,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         private Query CreateEndsWithClause(string field, string value)
         {
             var propInfo = GetFieldPropertyInfo(field);
-            return LiteDB.Query.Contains(field, value);
+            return BsonExpression.Create($"{field} LIKE @0", "%" + value);
         }
 
         private Query CreateGreaterClause(string field, string value)
@@ -1103,7 +1103,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         {
             T item = null;
             item = default(T);
-            var func = typeof(T).GetType().GetMethod("DefaultNewItem");
+            var func = typeof(T).GetMethod("DefaultNewItem");
             if (func != null)
                 item = (T)func.Invoke(this, null);
 
@@ -1532,7 +1532,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         /// </summary>
         public Task RefreshDatabase(DateTime fromCreationDate)
         {
-            _connection.Dispose();
+            _connection?.Dispose();
             _connection = null;
             _db = null;
 
@@ -1555,7 +1555,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
                 return await ZipFolder();
 
 
-            _connection.Dispose();
+            _connection?.Dispose();
             _connection = null;
             _db = null;
 
@@ -1587,7 +1587,7 @@ namespace ALDANIX.Repository.quaroMex.DatabaseDrivers
         /// </summary>
         public async Task<string> ZipFolder()
         {
-            _connection.Dispose();
+            _connection?.Dispose();
             _connection = null;
             _db = null;
 
