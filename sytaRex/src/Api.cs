@@ -620,13 +620,13 @@ namespace sytaRex
 
         /// <summary>
         /// Runs only once. The references live in Common, so clearing them, including Http, affects
-        /// every holder of the section APIs.
+        /// every holder of the section APIs; they are cleared only while this Api is the current one.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (!disposedValue)
             {
-                if (disposing)
+                if (disposing && Common.Api == this)
                 {
                     Common.Admins = null;
                     Common.Users = null;

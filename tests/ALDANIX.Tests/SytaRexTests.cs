@@ -40,6 +40,10 @@ namespace ALDANIX.Tests
 
                 Assert.NotNull(api.Patients);
                 Assert.Equal("sync", (await api.GetCurrentUser()).UserName);
+
+                var newer = new Api(Settings(core));
+                api.Dispose();
+                Assert.Equal("sync", (await newer.GetCurrentUser()).UserName);
             }
         }
 
