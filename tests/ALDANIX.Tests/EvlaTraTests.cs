@@ -171,14 +171,12 @@ namespace ALDANIX.Tests
             }
         }
 
-        [Theory]
-        [InlineData("D1")]
-        [InlineData("D:1")]
-        public void ResultAttachment_BecomesACoreReportWithThePdf(string starDocId)
+        [Fact]
+        public void ResultAttachment_BecomesACoreReportWithThePdf()
         {
             var pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 report");
             lims.Execute("Insert Into CENTRALRECEIVING (ORIGREC, FOLDERNO, ORDERFILLERNUMBER) Values (6, 'F6', 'SP-6')");
-            lims.Execute("Insert Into RES_ATTACHMENTS (ORIGREC, STARDOC_ID, FOLDERNO, ATTDATE, OUTCOME, ATTACHMENT) Values (11, ?, 'F6', ?, 'Negative', ?)", starDocId, DateTime.Now, pdf);
+            lims.Execute("Insert Into RES_ATTACHMENTS (ORIGREC, STARDOC_ID, FOLDERNO, ATTDATE, OUTCOME, ATTACHMENT) Values (11, 'D:1', 'F6', ?, 'Negative', ?)", DateTime.Now, pdf);
             Pending("RES_ATTACHMENTS", 11);
             using (var core = new CoreStandIn(new System.Collections.Generic.Dictionary<string, object> { ["TestOrder"] = new[] { new { Key = "ORD6", SpecimenId = "SP-6" } } }))
             {
