@@ -547,15 +547,22 @@ namespace ALDANIX.EvlaTra
 
         // PRECISION SERVICE CALLS 
         #region Precision Platform Calls
+        /// <summary>
+        /// A ':' name prefix becomes '@'; quoted literals are left as they are.
+        /// </summary>
+        private static string ColonNamesToAt(string sql)
+        {
+            return Regex.Replace(sql, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
+        }
+
         private static DataTable ServiceGetDataTable(string sqlStatement, Dictionary<string, object> @params,
             bool checkParamsIfExistsinSQL = false)
         {
             var parrmList = new List<object>();
 
             // The service takes positional "?" markers, so named parameters are gathered in the
-            // order they appear in the text, then replaced. A ':' name prefix becomes '@'; quoted
-            // literals are left as they are.
-            var SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
+            // order they appear in the text, then replaced.
+            var SQL = ColonNamesToAt(sqlStatement);
 
             if (@params == null)
             {
@@ -604,7 +611,7 @@ namespace ALDANIX.EvlaTra
 
             // Second pass starts again from the original text and turns each named parameter into
             // a bare "?".
-            SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
+            SQL = ColonNamesToAt(sqlStatement);
             foreach (var paramData in @params)
             {
                 var newKey = paramData.Key;
@@ -658,7 +665,7 @@ namespace ALDANIX.EvlaTra
         {
             var parrmList = new List<object>();
 
-            var SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
+            var SQL = ColonNamesToAt(sqlStatement);
 
             if (@params == null)
             {
@@ -702,7 +709,7 @@ namespace ALDANIX.EvlaTra
                 }
             }
 
-            SQL = Regex.Replace(sqlStatement, "'[^']*'|:", m => m.Value == ":" ? "@" : m.Value);
+            SQL = ColonNamesToAt(sqlStatement);
             foreach (var paramData in @params)
             {
                 var newKey = paramData.Key;
