@@ -129,9 +129,16 @@ namespace ALDANIX.Tests
             try
             {
                 var store = xDataStorage.GetRepositoryStorageFilePath("AuditTrail");
-                xDataStorage.Upsert("AuditTrail", new AuditTrailInfo { Key = "a1" });
+                // Under Mono, LiteDB now and then leaves a write in the -log file when the store closes;
+                // opening the store once more folds it into the store.
+                void Write(string key)
+                {
+                    xDataStorage.Upsert("AuditTrail", new AuditTrailInfo { Key = key });
+                    xDataStorage.GetAll<AuditTrailInfo>("AuditTrail");
+                }
+                Write("a1");
                 Run("-aud");
-                xDataStorage.Upsert("AuditTrail", new AuditTrailInfo { Key = "a2" });
+                Write("a2");
                 Run("-aud");
                 Run("-aud");
 
